@@ -1,0 +1,46 @@
+using UnityEngine;
+
+namespace CyvaRex.SportsParty.CrazyRace {
+
+	public class BoteCyvarex : MonoBehaviour {
+
+		private enum Tamaño{
+			Grande,
+			Pequeño
+		}
+		[SerializeField]
+		private AudioSource cogidoAudio;
+		[SerializeField]
+		private Tamaño tamaño;
+
+		private bool cogido;
+
+		void OnTriggerEnter (Collider other) {
+			// The flag stops a second trigger from counting the same tin twice before Destroy
+			// takes effect.
+			if (other.CompareTag ("Player") && !cogido) {
+				cogido = true;
+				if (Preferencias.Sonidos) {
+					cogidoAudio.Play();
+				}
+				if (tamaño == Tamaño.Grande) {
+					DirectorDeCarrera.Instance.AñadirCyvarexGrande ();
+				} else if (tamaño == Tamaño.Pequeño) {
+					DirectorDeCarrera.Instance.AñadirCyvarexPeque ();
+				}
+                if (!AvisosUsuario.AvisoBoteCyvaRex)
+                {
+                    // Pauses the game for a first-time notice. The popup callback resumes play and
+                    // records that the notice was shown.
+                    Time.timeScale = 0;
+                    InstruccionesHelper.MuestraPopUp(InstruccionesHelper.Tipo.BOTE, () =>
+                    {
+                        AvisosUsuario.AvisoBoteCyvaRex = true;
+                        Time.timeScale = 1;
+                    });
+                }
+				Destroy(gameObject);
+			}
+		}
+	}
+}

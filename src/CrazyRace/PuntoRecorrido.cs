@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CyvaRex.SportsParty.CrazyRace
+{
+    /// <summary>
+    /// Marker only; used to compare waypoints by reference.
+    /// </summary>
+    public class PuntoRecorrido : MonoBehaviour
+    {
+    }
+}
