@@ -170,7 +170,7 @@ namespace CyvaRex.SportsParty
 					cambioPassword = true;
 					
 					// The current password is only checked for format with ValidaPassword here.
-					if(UsuarioLocal.ValidaPassword(modificarDatos.PasswordAntiguo) != UsuarioLocal.ErrorPassword.NINGUNO)
+					if(UsuarioLocal.ValidaPassword(modificarDatos.PasswordAntiguo) != UsuarioLocal.ErrorPassword.PASSWORD_CORRECTO)
 						bocadilloActivo = Bocadillo.Crea(modificarDatos.puntosBocadillo[2], "La contraseña antigua no es valida", Bocadillo.Tipo.ERROR, true);
 					else if(string.IsNullOrEmpty(modificarDatos.PasswordNuevo))
 						bocadilloActivo = Bocadillo.Crea(modificarDatos.puntosBocadillo[3], "Introduce tu nueva contraseña", Bocadillo.Tipo.ERROR, true);
@@ -178,7 +178,7 @@ namespace CyvaRex.SportsParty
 						bocadilloActivo = Bocadillo.Crea(modificarDatos.puntosBocadillo[3], "La longitud de la nueva contraseña no es valida", Bocadillo.Tipo.ERROR, true);
 					else if(UsuarioLocal.ValidaPassword(modificarDatos.PasswordNuevo) == UsuarioLocal.ErrorPassword.SENCILLA)
 						bocadilloActivo = Bocadillo.Crea(modificarDatos.puntosBocadillo[3], "La nueva contraseña es demasiado sencilla", Bocadillo.Tipo.ERROR, true);
-					else if(UsuarioLocal.ValidaPassword(modificarDatos.PasswordNuevo) != UsuarioLocal.ErrorPassword.NINGUNO)
+					else if(UsuarioLocal.ValidaPassword(modificarDatos.PasswordNuevo) != UsuarioLocal.ErrorPassword.PASSWORD_CORRECTO)
 						bocadilloActivo = Bocadillo.Crea(modificarDatos.puntosBocadillo[3], "La nueva contraseña no es valida", Bocadillo.Tipo.ERROR, true);
 					else if(string.IsNullOrEmpty(modificarDatos.PasswordNuevoRepetir))
 						bocadilloActivo = Bocadillo.Crea(modificarDatos.puntosBocadillo[4], "Repite la nueva contraseña", Bocadillo.Tipo.ERROR, true);

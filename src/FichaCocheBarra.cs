@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Cocoon.UI;
 using System;
 
 namespace CyvaRex.SportsParty {

@@ -863,7 +863,7 @@ namespace CyvaRex.SportsParty
 							// Login and registration both count as logged in, and a guest is
 							// anonymous. Only a new registration goes on to the profile editor,
 							// for first-time setup and the email reward.
-							UsuarioLocal.Usuario.Logueado = (accion == PantallaEntrada.Accion.LOGIN ||
+							UsuarioLocal.Usuario.Logueado = (accion == PantallaEntrada.Accion.LOGUEADO ||
 							                                      accion == PantallaEntrada.Accion.REGISTRADO);
 							
 							UsuarioLocal.Usuario.EsAnonimo = accion == PantallaEntrada.Accion.INVITADO;

@@ -249,7 +249,7 @@ namespace CyvaRex.SportsParty {
             {
               bocadilloActivo = Bocadillo.Crea(puntosBocadillo[0], "El nombre de usuario debe tener un máximo de 12 caracteres", Bocadillo.Tipo.ERROR);
             }
-            else if (UsuarioLocal.ValidaNombreDeUsuario(usuario) != UsuarioLocal.ErroresUsuario.OK)
+            else if (UsuarioLocal.ValidaNombreDeUsuario(usuario) != UsuarioLocal.ErrorNombreUsuario.NOMBRE_CORRECTO)
             {
               bocadilloActivo = Bocadillo.Crea(puntosBocadillo[0], "El nombre de usuario no es valido", Bocadillo.Tipo.ERROR);
             }
@@ -265,7 +265,7 @@ namespace CyvaRex.SportsParty {
             {
               bocadilloActivo = Bocadillo.Crea(puntosBocadillo[1], "La contraseña debe tener un máximo de 12 caracteres", Bocadillo.Tipo.ERROR);
             }
-            else if (UsuarioLocal.ValidaPassword(password) != UsuarioLocal.ErroresUsuario.OK)
+            else if (UsuarioLocal.ValidaPassword(password) != UsuarioLocal.ErrorPassword.PASSWORD_CORRECTO)
             {
               bocadilloActivo = Bocadillo.Crea(puntosBocadillo[1], "La contraseña no es valida", Bocadillo.Tipo.ERROR);
             }
@@ -404,7 +404,7 @@ namespace CyvaRex.SportsParty {
             {
               bocadilloActivo = Bocadillo.Crea(puntosBocadillo[3], "Debes introducir tu nombre de usuario valido", Bocadillo.Tipo.ERROR);
             }
-            else if (UsuarioLocal.ValidaNombreDeUsuario(usuario) != UsuarioLocal.ErroresUsuario.OK)
+            else if (UsuarioLocal.ValidaNombreDeUsuario(usuario) != UsuarioLocal.ErrorNombreUsuario.NOMBRE_CORRECTO)
             {
               bocadilloActivo = Bocadillo.Crea(puntosBocadillo[3], "El nombre de usuario no es valido", Bocadillo.Tipo.ERROR);
             }
@@ -412,7 +412,7 @@ namespace CyvaRex.SportsParty {
             {
               bocadilloActivo = Bocadillo.Crea(puntosBocadillo[4], "Debes introducir tu contraseña valida", Bocadillo.Tipo.ERROR);
             }
-            else if (UsuarioLocal.ValidaPassword(password) != UsuarioLocal.ErroresUsuario.OK)
+            else if (UsuarioLocal.ValidaPassword(password) != UsuarioLocal.ErrorPassword.PASSWORD_CORRECTO)
             {
               bocadilloActivo = Bocadillo.Crea(puntosBocadillo[4], "La contraseña no es valida", Bocadillo.Tipo.ERROR);
             }

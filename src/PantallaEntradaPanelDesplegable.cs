@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using CyvaRex.SportsParty.Nube;
-using CyvaRex.SportsParty.Juego;
 
 namespace CyvaRex.SportsParty
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using CyvaRex.SportsParty.Nube;
-using CyvaRex.SportsParty.Juego;
 
 namespace CyvaRex.SportsParty
 {

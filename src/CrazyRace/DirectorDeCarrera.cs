@@ -254,7 +254,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                 {
                     pista = UnityEngine.Random.value > 0.5f ? Pistas.pista1 : Pistas.pista3;
                 }
-                else if (UsuarioLocal.Usuario.ModoSeleccionado() == Modo.CR_CONTRARRELOJ)
+                else if (UsuarioLocal.Usuario.ModoSeleccionado() == Modo.CR_OBSTACULOS_CONTRARELOJ)
                 {
                     pista = UnityEngine.Random.value > 0.5f ? Pistas.pista2 : Pistas.pista5;
                 }
