@@ -145,7 +145,7 @@ namespace CyvaRex.SportsParty
 
         /// <summary>
         /// Only a dialog overlay is hidden here. A dialogless one is released by Completa, which
-        /// clears visible but never turns the blocker off.
+        /// clears visible and ends it through OcultaComplete.
         /// </summary>
         private void Oculta(System.Action callback)
         {
@@ -252,6 +252,7 @@ namespace CyvaRex.SportsParty
                 else
                 {
                     visible = false;
+                    OcultaComplete();
                 }
             }
         }

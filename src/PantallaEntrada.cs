@@ -361,8 +361,6 @@ namespace CyvaRex.SportsParty {
       
                       UsuarioLocal.Usuario.CaracteristicasAvatar = caracteristicasAvatar;
 
-                      Espera.CompletadoResultadoEspera = true;
-
                       callbackError = null;
 
                       if (callbackAccion != null)

@@ -262,6 +262,7 @@ namespace UnityEngine
 		{ this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
+	[System.Serializable]
 	public class AnimationCurve
 	{
 		readonly List<Keyframe> claves = new List<Keyframe>();
