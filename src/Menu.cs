@@ -2771,7 +2771,7 @@ namespace CyvaRex.SportsParty
 				}
 				
 				// Kept so that closing without saving puts back the avatar held before editing.
-				int[] editorDatosUsuarioOldAvatar = UsuarioLocal.Usuario.CaracteristicasAvatar;
+				int[] editorDatosUsuarioOldAvatar = (int[]) UsuarioLocal.Usuario.CaracteristicasAvatar.Clone();
 				
 				editorDatosUsuario.onCerrar = delegate()
 				{

@@ -616,6 +616,7 @@ namespace CyvaRex.SportsParty{
 							CambiaPasswordMensaje = cambiaPasswordObject["err_msg"].ToString();
 							if(callbackCambiaPassword != null) callbackCambiaPassword(CambiaPasswordStatus.ERROR);
 						}else{
+							UsuarioLocal.Usuario.PasswordUsuario = passwordNuevo;
 							if(callbackCambiaPassword != null) callbackCambiaPassword(CambiaPasswordStatus.CORRECTO);
 						}
 					}catch(NullReferenceException ex){

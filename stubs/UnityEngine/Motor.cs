@@ -70,6 +70,7 @@ namespace UnityEngine
 			Corrutinas(Fase.Normal);
 			Todos("LateUpdate");
 			Todos("OnGUI");
+			GUI.BotonPulsado = null;   // a press on a button no OnGUI drew this frame is lost, as in Unity
 			Corrutinas(Fase.Final);
 
 			while (porDestruir.Count > 0)
