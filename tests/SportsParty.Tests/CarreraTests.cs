@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
 using CyvaRex.SportsParty;
 using CyvaRex.SportsParty.CrazyRace;
@@ -195,7 +194,7 @@ public class CarreraTests : IDisposable
 		Assert.DoesNotContain("Carrera/", P());
 		Assert.NotEqual(Modo.CR_LLEGAR_A_META, u.ModoJuego["cr"]);
 		Assert.Equal((puntos + suma, monedas + 1, packs + 1), (u.Puntos, u.Monedas, u.PacksPequenos));
-		var perfil = JsonDocument.Parse(new HttpClient().GetStringAsync(s.Url + "/sp/usuarios/" + u.IdUsuario).Result).RootElement.GetProperty("usuario");
+		var perfil = Perfil(s, u.IdUsuario);
 		int Dato(string campo) => perfil.GetProperty(campo).GetInt32();
 		Assert.Equal((u.Puntos, u.Monedas, u.PacksPequenos), (Dato("puntos"), Dato("monedas"), Dato("packs_energia_1")));
 	}

@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
 using CyvaRex.SportsParty;
 using UnityEngine;
@@ -15,14 +14,12 @@ namespace SportsParty.Tests;
 public class EnergiaYAjustesTests : IDisposable
 {
 	const string SinServidor = "http://127.0.0.1:9", E = M + "Editor Datos Usuario/", A = M + "Ajustes/", Tiempo = "Barra Energia/Tiempo Proximo/Texto Tiempo Proximo: ";
-	static readonly HttpClient http = new HttpClient();
 	readonly ServidorPrueba s;
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "energia-prefs-" + Guid.NewGuid().ToString("N"));
 
 	public EnergiaYAjustesTests(ServidorPrueba servidor) => s = servidor;
 	public void Dispose() => File.Delete(prefs);
 
-	string Get(string ruta) => http.GetStringAsync(s.Url + ruta).Result;
 	string Prefs() => File.ReadAllText(prefs);
 
 	// Arranca con estas preferencias guardadas ("clave", valor entero).
@@ -37,9 +34,8 @@ public class EnergiaYAjustesTests : IDisposable
 	{
 		var n = Nombre();
 		int id = CreaCuenta(s, n);
-		Get("/sp/usuarios/iniciar-partida/" + id);                     // dos partidas: 3 bloques de 5
-		var partida = JsonDocument.Parse(Get("/sp/usuarios/iniciar-partida/" + id)).RootElement.GetProperty("info").GetProperty("partida").GetProperty("id_partida").GetString();
-		Envia(s, "/sp/usuarios/finalizar-partida/" + id, new() { ["partida"] = partida, ["monedas"] = "0", ["puntos"] = "0", ["packs_energia_1"] = "1", ["packs_energia_5"] = "1" });
+		Lee(s, "/sp/usuarios/iniciar-partida/" + id);                   // dos partidas: 3 bloques de 5
+		Juega(s, id, packs1: 1, packs5: 1);
 		Anfitrion.Inicia(s.Url, prefs);
 		Entra(n, Clave);
 		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
@@ -93,7 +89,7 @@ public class EnergiaYAjustesTests : IDisposable
 			"pulsa " + E + "Boton Guardar");
 		for (var fin = DateTime.Now.AddSeconds(20); P().Contains(E + "Modificar Datos/Ribbon"); Anfitrion.Espera(0.25))
 			Assert.True(DateTime.Now < fin, "el editor no se cierra:\n" + P());
-		var u = JsonDocument.Parse(Get("/sp/usuarios/" + id)).RootElement.GetProperty("usuario");
+		var u = Perfil(s, id);
 		Assert.Equal("0|1|0|0|0|0|0", u.GetProperty("avatar").GetString());
 		Assert.Equal(n + "@ejemplo.test", u.GetProperty("email").GetString());
 		Assert.Equal(1, u.GetProperty("mayor_edad").GetInt32());

@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
 using static SportsParty.Tests.Pruebas;
 
@@ -13,24 +12,13 @@ namespace SportsParty.Tests;
 public class IslasYCochesTests : IDisposable
 {
 	const string F = M + "Ficha Juego/Bloque Superior/", E = M + "Editor Coche/Ficha Coche/", Bandera = M + "Isla Sports Party/Mapa/Bandera Crazy Race";
-	static readonly HttpClient http = new HttpClient();
 	readonly ServidorPrueba s;
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "islas-prefs-" + Guid.NewGuid().ToString("N"));
 
 	public IslasYCochesTests(ServidorPrueba servidor) => s = servidor;
 	public void Dispose() => File.Delete(prefs);
 
-	JsonElement Usuario(int id) => JsonDocument.Parse(http.GetStringAsync(s.Url + "/sp/usuarios/" + id).Result).RootElement.GetProperty("usuario");
-	JsonElement Vehiculo(int id, int i) => Usuario(id).GetProperty("vehiculos").GetProperty("cr")[i];
-
-	// Monedas ganadas en el servidor como se ganan jugando: una partida que termina con ellas.
-	void GanaMonedas(int id, int monedas)
-	{
-		var partida = JsonDocument.Parse(http.GetStringAsync(s.Url + "/sp/usuarios/iniciar-partida/" + id).Result)
-			.RootElement.GetProperty("info").GetProperty("partida").GetProperty("id_partida").GetString();
-		Envia(s, "/sp/usuarios/finalizar-partida/" + id, new() { ["partida"] = partida, ["monedas"] = monedas.ToString(),
-			["puntos"] = "0", ["packs_energia_1"] = "0", ["packs_energia_5"] = "0", ["logros"] = "" });
-	}
+	JsonElement Vehiculo(int id, int i) => Perfil(s, id).GetProperty("vehiculos").GetProperty("cr")[i];
 
 	// Una cuenta nueva que entra en la isla (tras la recompensa del día: 10 monedas).
 	int EnLaIsla(Action<int> prepara = null)
@@ -108,7 +96,7 @@ public class IslasYCochesTests : IDisposable
 	[Fact]
 	public void DesbloqueaUnCocheConLasMonedasDelServidor()
 	{
-		int id = EnLaIsla(i => GanaMonedas(i, 1000));
+		int id = EnLaIsla(i => Juega(s, i, monedas: 1000));
 		O("pulsa " + Bandera, "espera 2", "pulsa " + F + "Selector Coches/Boton Derecha", "espera 1");
 		Assert.Contains("Boton Desbloquear/Texto Monedas: 500", P());
 		O("pulsa " + F + "Punto Botones/Boton Desbloquear");
@@ -120,7 +108,7 @@ public class IslasYCochesTests : IDisposable
 	[Fact]
 	public void MejoraVelocidadAceleracionManejoYPeso()
 	{
-		int id = EnLaIsla(i => GanaMonedas(i, 1000));
+		int id = EnLaIsla(i => Juega(s, i, monedas: 1000));
 		O("pulsa " + Bandera, "espera 2", "pulsa " + F + "Selector Coches/Capa Superior/Coche 1/Boton Mejora", "espera 1.5");
 		Assert.Contains("Estadisticas Peso/Boton Comprar/Texto: 100", P());         // de nivel 5 en adelante, 100
 		foreach (var barra in new[] { "Velocidad", "Aceleracion", "Manejo", "Peso" })

@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
 using static SportsParty.Tests.Pruebas;
 
@@ -14,22 +13,11 @@ namespace SportsParty.Tests;
 public class LogrosYMonedasTests : IDisposable
 {
 	const string Ficha = M + "Ficha Juego/Bloque Inferior/", Monedas = "Barra Monedas/Texto Monedas: ", Popup = M + "Anadir Monedas/";
-	static readonly HttpClient http = new HttpClient();
 	readonly ServidorPrueba s;
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "logros-prefs-" + Guid.NewGuid().ToString("N"));
 
 	public LogrosYMonedasTests(ServidorPrueba servidor) => s = servidor;
 	public void Dispose() => File.Delete(prefs);
-
-	JsonElement Perfil(int id) => JsonDocument.Parse(http.GetStringAsync(s.Url + "/sp/usuarios/" + id).Result).RootElement.GetProperty("usuario");
-
-	// Una partida jugada en el servidor: puntos de la semana y logros diarios conseguidos.
-	void Juega(int id, int puntos, string logros = "")
-	{
-		var r = JsonDocument.Parse(http.GetStringAsync(s.Url + "/sp/usuarios/iniciar-partida/" + id).Result).RootElement;
-		Envia(s, "/sp/usuarios/finalizar-partida/" + id, new() { ["partida"] = r.GetProperty("info").GetProperty("partida").GetProperty("id_partida").GetString(),
-			["monedas"] = "0", ["puntos"] = puntos.ToString(), ["packs_energia_1"] = "0", ["packs_energia_5"] = "0", ["logros"] = logros });
-	}
 
 	// Entra con la cuenta y espera a que pase la recompensa del primer acceso del día (10 monedas).
 	void EntraHoy(string nombre)
@@ -45,7 +33,7 @@ public class LogrosYMonedasTests : IDisposable
 	{
 		var n = Nombre();
 		int id = CreaCuenta(s, n);
-		Juega(id, 0, string.Join("|", Perfil(id).GetProperty("logros_diarios").GetProperty("cr").EnumerateArray().Select(l => l.GetProperty("logro").GetString())));
+		Juega(s, id, logros: string.Join("|", Perfil(s, id).GetProperty("logros_diarios").GetProperty("cr").EnumerateArray().Select(l => l.GetProperty("logro").GetString())));
 		EntraHoy(n);
 		O("pulsa " + M + "Isla Sports Party/Mapa/Bandera Crazy Race");
 		Hasta("Logro 1/Boton Cobrar Punto/Boton Cobrar/Texto: 250");
@@ -58,7 +46,7 @@ public class LogrosYMonedasTests : IDisposable
 	public void LaFichaMuestraLosTresPrimerosDeLaSemana()
 	{
 		var nombres = Enumerable.Range(0, 4).Select(_ => Nombre()).ToArray();
-		for (int i = 0; i < 4; i++) Juega(CreaCuenta(s, nombres[i]), 4_000_000 - i * 1_000_000);
+		for (int i = 0; i < 4; i++) Juega(s, CreaCuenta(s, nombres[i]), puntos: 4_000_000 - i * 1_000_000);
 		EntraHoy(nombres[3]);
 		O("pulsa " + M + "Isla Sports Party/Mapa/Bandera Crazy Race");
 		Hasta("Trofeo Oro/Info/Nombre: " + nombres[0]);
@@ -104,7 +92,7 @@ public class LogrosYMonedasTests : IDisposable
 			"escribe " + D + "Email Usuario " + n + "@ejemplo.test", "escribe " + D + "Email Usuario Repetir " + n + "@ejemplo.test",
 			"pulsa " + D + "Interruptor Mayor de Edad/Boton Mayor de Edad", "pulsa " + M + "Editor Datos Usuario/Boton Guardar");
 		Hasta(Monedas + "310\n");
-		Assert.Equal(1, Perfil(id).GetProperty("mayor_edad").GetInt32());
+		Assert.Equal(1, Perfil(s, id).GetProperty("mayor_edad").GetInt32());
 	}
 
 	[Fact]

@@ -29,6 +29,20 @@ static class Pruebas
 	public static string Envia(ServidorPrueba s, string ruta, Dictionary<string, string> campos) =>
 		http.PostAsync(s.Url + ruta, new FormUrlEncodedContent(campos)).Result.Content.ReadAsStringAsync().Result;
 
+	// Lo que el servidor de la prueba responde a un GET.
+	public static JsonElement Lee(ServidorPrueba s, string ruta) => JsonDocument.Parse(http.GetStringAsync(s.Url + ruta).Result).RootElement;
+
+	// El perfil del jugador en el servidor.
+	public static JsonElement Perfil(ServidorPrueba s, int id) => Lee(s, "/sp/usuarios/" + id).GetProperty("usuario");
+
+	// Una partida jugada en el servidor, que termina con lo ganado en ella.
+	public static void Juega(ServidorPrueba s, int id, int monedas = 0, int puntos = 0, int packs1 = 0, int packs5 = 0, string logros = "")
+	{
+		var partida = Lee(s, "/sp/usuarios/iniciar-partida/" + id).GetProperty("info").GetProperty("partida").GetProperty("id_partida").GetString();
+		Envia(s, "/sp/usuarios/finalizar-partida/" + id, new() { ["partida"] = partida, ["monedas"] = monedas.ToString(), ["puntos"] = puntos.ToString(),
+			["packs_energia_1"] = packs1.ToString(), ["packs_energia_5"] = packs5.ToString(), ["logros"] = logros });
+	}
+
 	// Una cuenta creada directamente en el servidor, con la contraseña como la envía el juego.
 	public static int CreaCuenta(ServidorPrueba s, string nombre, string email = null)
 	{
