@@ -204,6 +204,7 @@ namespace CyvaRex.SportsParty{
 							RegistraInvitadoMensaje = statusRegistraInvitadoObject["err_msg"].ToString ();
 							if(callbackRegistraInvitado != null) callbackRegistraInvitado(RegistraInvitadoStatus.INCORRECTO);
 						}else{
+							UsuarioLocal.Usuario.PasswordUsuario = passwordNuevo;
 							if(callbackRegistraInvitado != null) callbackRegistraInvitado(RegistraInvitadoStatus.CORRECTO);
 						}
 					}catch(NullReferenceException ex){

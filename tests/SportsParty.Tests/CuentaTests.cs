@@ -94,6 +94,9 @@ public class CuentaTests : IDisposable
 		Hasta("Boton Registrar/Texto: Registrarme");
 		Registra(M + "Pantalla Entrada/Panel Nuevo", n);
 		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
+
+		Anfitrion.Inicia(s.Url, prefs);                                    // la cuenta nueva entra sola
+		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
 	}
 
 	[Fact]
