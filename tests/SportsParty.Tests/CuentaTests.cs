@@ -117,9 +117,7 @@ public class CuentaTests : IDisposable
 	{
 		var n = Nombre();
 		CreaCuenta(n);
-		Anfitrion.Inicia(s.Url, prefs);
-		Entra(n, Clave);
-		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
+		EntraEnLaIsla(s, prefs, n);
 		O("espera 5", "pulsa " + M + "Avatar Usuario/Boton Salir");      // tras la recompensa del día
 		Hasta("Ya tengo cuenta");
 		Assert.DoesNotContain("sp_usuario", File.ReadAllText(prefs));
@@ -130,9 +128,7 @@ public class CuentaTests : IDisposable
 	{
 		var n = Nombre();
 		CreaCuenta(n);
-		Anfitrion.Inicia(s.Url, prefs);
-		Entra(n, Clave);
-		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
+		EntraEnLaIsla(s, prefs, n);
 
 		Anfitrion.Inicia(s.Url, prefs);
 		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);

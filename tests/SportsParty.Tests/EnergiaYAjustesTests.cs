@@ -36,9 +36,7 @@ public class EnergiaYAjustesTests : IDisposable
 		int id = CreaCuenta(s, n);
 		Lee(s, "/sp/usuarios/iniciar-partida/" + id);                   // dos partidas: 3 bloques de 5
 		Juega(s, id, packs1: 1, packs5: 1);
-		Anfitrion.Inicia(s.Url, prefs);
-		Entra(n, Clave);
-		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
+		EntraEnLaIsla(s, prefs, n);
 		O("espera 5", "pulsa " + M + "Barras Superiores/Barra Energia/Boton Anadir", "espera 1.5", "pulsa " + M + "Anadir Energia/Boton Pack Pequeno");
 		Hasta("Anadir Energia/Imagen Pack Pequeno/Contador Fondo/Texto: 0");
 		Assert.Equal(4, UsuarioLocal.Usuario.LastBloqueEnergiaCual);
@@ -72,9 +70,7 @@ public class EnergiaYAjustesTests : IDisposable
 	{
 		var n = Nombre();
 		int id = CreaCuenta(s, n);
-		Anfitrion.Inicia(s.Url, prefs);
-		Entra(n, Clave);
-		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
+		EntraEnLaIsla(s, prefs, n);
 		O("espera 5", "pulsa " + M + "Avatar Usuario/Boton Editar", "espera 1.5",
 			"pulsa " + E + "Modificar Avatar/Boton Caracteristica 2/Boton Inactivo", "pulsa " + E + "Modificar Avatar/Flecha Derecha",
 			"pulsa " + E + "Botones Tabs/Boton Tab Mis Datos", "espera 1",

@@ -26,9 +26,7 @@ public class IslasYCochesTests : IDisposable
 		var n = Nombre();
 		int id = CreaCuenta(s, n);
 		prepara?.Invoke(id);
-		Anfitrion.Inicia(s.Url, prefs);
-		Entra(n, Clave);
-		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
+		EntraEnLaIsla(s, prefs, n);
 		O("espera 5");
 		return id;
 	}

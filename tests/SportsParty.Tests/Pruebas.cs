@@ -67,4 +67,12 @@ static class Pruebas
 			"escribe Panel Entrar/Contenedor/Nombre Usuario " + nombre, "escribe Panel Entrar/Contenedor/Password " + clave,
 			"pulsa Panel Entrar/Contenedor/Boton Entrar");
 	}
+
+	// Arranca el juego y entra con esa cuenta hasta la isla.
+	public static void EntraEnLaIsla(ServidorPrueba s, string prefs, string nombre)
+	{
+		Anfitrion.Inicia(s.Url, prefs);
+		Entra(nombre, Clave);
+		Hasta("Avatar Usuario/Ribbon/Nombre: " + nombre);
+	}
 }
