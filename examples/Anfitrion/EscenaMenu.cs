@@ -97,12 +97,13 @@ static class EscenaMenu
 		reto.colores = new[] { Color.white, Color.yellow, new Color(0.5f, 0.5f, 0.5f) };
 		reto.puntoMonedaMarcador = C<RectTransform>("Barras Superiores/Barra Monedas");
 
-		// Bloques que entran y salen de la pantalla (fuera de ella cuando se ocultan)
+		// Bloques que entran y salen de la pantalla (fuera de ella cuando se ocultan), ocultos antes que la ficha (0,35 s)
 		void Movil(string ruta, float x, float y, float xOculto, float yOculto)
 		{
 			var b = C<BloqueMovil>(ruta);
 			b.posicionMostrado = new Vector3(x, y, 0);
 			b.posicionOculto = new Vector3(xOculto, yOculto, 0);
+			b.tiempoOculta = 0.25f;
 		}
 		Movil("Barras Superiores/Barra Monedas", -380, 320, -380, 460);
 		Movil("Barras Superiores/Barra Energia", 0, 320, 0, 460);

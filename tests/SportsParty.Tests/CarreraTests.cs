@@ -69,6 +69,14 @@ public class CarreraTests : IDisposable
 		Hasta("Puntos Final/Numero Puntos", 30);
 	}
 
+	// De vuelta en la ficha, las barras superiores y el avatar del invitado se ven otra vez.
+	static void VuelvenLasBarrasYElAvatar()
+	{
+		Hasta(M + "Barras Superiores/Barra Monedas/Texto Monedas: " + UsuarioLocal.Usuario.Monedas + "\n", 5);
+		Assert.Contains(M + "Barras Superiores/Packs Recogidos/Pack 1 Carga/Contador Fondo/Texto: " + UsuarioLocal.Usuario.PacksPequenos, P());
+		Assert.Contains(M + "Avatar Usuario/Ribbon/Nombre: Invitado", P());
+	}
+
 	[Fact]
 	public void EmpezarCarreraGastaEnergiaMuestraLaMisionYDaLaSalida()
 	{
@@ -197,6 +205,7 @@ public class CarreraTests : IDisposable
 		var perfil = Perfil(s, u.IdUsuario);
 		int Dato(string campo) => perfil.GetProperty(campo).GetInt32();
 		Assert.Equal((u.Puntos, u.Monedas, u.PacksPequenos), (Dato("puntos"), Dato("monedas"), Dato("packs_energia_1")));
+		VuelvenLasBarrasYElAvatar();
 	}
 
 	[Fact]
@@ -210,6 +219,9 @@ public class CarreraTests : IDisposable
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(puntos, UsuarioLocal.Usuario.Puntos);
 		Assert.DoesNotContain("Pantalla Resultado/", P());
+		VuelvenLasBarrasYElAvatar();
+		O("espera 1", "pulsa " + M + "Barras Superiores/Barra Monedas/Boton Anadir");
+		Hasta(M + "Anadir Monedas/Barra Monedas/Texto Monedas: ");
 	}
 
 	[Fact]
