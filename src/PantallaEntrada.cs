@@ -312,6 +312,7 @@ namespace CyvaRex.SportsParty {
                 else if (estado == Online.RegistraInvitadoStatus.CORRECTO)
                 {
                   UsuarioLocal.Usuario.EsAnonimo = false;
+                  UsuarioLocal.Usuario.Logueado = true;
 
                   UsuarioLocal.Usuario.NombreUsuario = usuario;
 

@@ -94,9 +94,15 @@ public class CuentaTests : IDisposable
 		Hasta("Boton Registrar/Texto: Registrarme");
 		Registra(M + "Pantalla Entrada/Panel Nuevo", n);
 		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
+		File.Copy(prefs, prefs + ".guardado");
 
-		Anfitrion.Inicia(s.Url, prefs);                                    // la cuenta nueva entra sola
+		O("espera 2", "pulsa " + M + "Avatar Usuario/Boton Salir");        // ya es una cuenta: sale en la misma sesión
+		Hasta("Ya tengo cuenta");
+		Assert.DoesNotContain("sp_usuario", File.ReadAllText(prefs));
+
+		Anfitrion.Inicia(s.Url, prefs + ".guardado");                      // la cuenta nueva entra sola
 		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
+		File.Delete(prefs + ".guardado");
 	}
 
 	[Fact]
