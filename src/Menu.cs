@@ -114,7 +114,7 @@ namespace CyvaRex.SportsParty
 		{
 			// Mobile classic games are registered by Android bundle id, all starting as not
 			// installed. A duplicate bundle id makes Dictionary.Add throw.
-			DatosJuego[] misJuegos = islaSportsClassic.transform.GetComponentsInChildren<DatosJuego>();
+			DatosJuego[] misJuegos = islaSportsClassic.transform.GetComponentsInChildren<DatosJuego>(true);
 
 			Dictionary<string,bool> nuevoJuegosDisponibles = new Dictionary<string, bool>();
 			

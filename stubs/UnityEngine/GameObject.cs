@@ -88,17 +88,18 @@ namespace UnityEngine
 			var l = GetComponentsInChildren<T>();
 			return l.Length > 0 ? l[0] : default;
 		}
-		public T[] GetComponentsInChildren<T>()
+		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			var l = new List<T>();
-			Recoge(l);
+			Recoge(l, includeInactive);
 			return l.ToArray();
 		}
-		void Recoge<T>(List<T> l)
+		void Recoge<T>(List<T> l, bool inactivos)
 		{
-			if (!activeInHierarchy) return;
+			if (!inactivos && !activeInHierarchy) return;
 			foreach (var c in componentes) if (c is T t) l.Add(t);
-			foreach (var h in hijos) h.Recoge(l);
+			foreach (var h in hijos) h.Recoge(l, inactivos);
 		}
 
 		public void SendMessage(string methodName) => Motor.EnviaMensaje(this, methodName, null, false);

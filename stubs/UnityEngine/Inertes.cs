@@ -227,14 +227,19 @@ namespace UnityEngine
 			SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
 	}
 
-	// The Android device: no other app is installed; every call is logged.
+	// The Android device: only the apps the host names (Motor.AppsInstaladas) are installed; every call is logged.
 	public class AndroidJavaObject : IDisposable
 	{
 		readonly string clase;
 		public AndroidJavaObject(string className, params object[] args) { clase = className; }
 
 		public void CallStatic(string methodName, params object[] args) => Registra(methodName, args);
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { Registra(methodName, args); return default; }
+		// compruebaApp(activity, bundle) answers whether that bundle is installed; other calls answer nothing.
+		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
+		{
+			Registra(methodName, args);
+			return methodName == "compruebaApp" ? (ReturnType)(object)Motor.AppsInstaladas.Contains(args[1] as string) : default;
+		}
 		public FieldType GetStatic<FieldType>(string fieldName)
 			=> typeof(FieldType) == typeof(AndroidJavaObject) ? (FieldType)(object)new AndroidJavaObject(clase + "." + fieldName) : default;
 

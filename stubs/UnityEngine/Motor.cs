@@ -30,6 +30,9 @@ namespace UnityEngine
 		/// <summary>The PlayerPrefs file; setting it loads it (a missing file means empty prefs).</summary>
 		public static string FicheroPreferencias { get => PlayerPrefs.fichero; set => PlayerPrefs.Abre(value); }
 
+		/// <summary>The Android bundles installed on the stand-in device (AndroidJavaObject's compruebaApp).</summary>
+		public static HashSet<string> AppsInstaladas = new HashSet<string>();
+
 		/// <summary>Runs the builder now; Awake/OnEnable of its active objects run after it returns.</summary>
 		public static void CargaEscena(string nombre) => Construye(nombre);
 

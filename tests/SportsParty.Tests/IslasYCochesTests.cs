@@ -21,12 +21,12 @@ public class IslasYCochesTests : IDisposable
 	JsonElement Vehiculo(int id, int i) => Perfil(s, id).GetProperty("vehiculos").GetProperty("cr")[i];
 
 	// Una cuenta nueva que entra en la isla (tras la recompensa del día: 10 monedas).
-	int EnLaIsla(Action<int> prepara = null)
+	int EnLaIsla(Action<int> prepara = null, params string[] instaladas)
 	{
 		var n = Nombre();
 		int id = CreaCuenta(s, n);
 		prepara?.Invoke(id);
-		EntraEnLaIsla(s, prefs, n);
+		EntraEnLaIsla(s, prefs, n, instaladas);
 		O("espera 5");
 		return id;
 	}
@@ -62,20 +62,31 @@ public class IslasYCochesTests : IDisposable
 		Assert.DoesNotContain("Nombre Coche", P());
 	}
 
-	[Fact]
-	public void UnJuegoClasicoNoInstaladoSeDescargaDeLaTienda()
+	// Lo que el juego pide al dispositivo Android (el registro) al pulsar ese botón.
+	static string PulsaYRegistra(string boton)
 	{
-		EnLaIsla();
+		var registro = new StringWriter();
+		var antes = Console.Error;
+		Console.SetError(registro);
+		try { O("espera 1", "pulsa " + boton); }
+		finally { Console.SetError(antes); }
+		return registro.ToString();
+	}
+
+	[Fact]
+	public void UnJuegoClasicoInstaladoSeAbreYOtroSeDescargaDeLaTienda()
+	{
+		EnLaIsla(instaladas: "com.ejemplo.motorspeed");
 		O("pulsa " + M + "Cambio de Islas/Boton Cambia a Sports Classic");
 		Hasta("Nombre Isla: Isla Sports Classic");
 		O("espera 2", "pulsa " + M + "Isla Sports Classic/Mapa/Bandera Motor Speed");
 		Hasta("Diapositiva 1/Descripcion: Motor Speed 1");
-		var registro = new StringWriter();
-		var antes = Console.Error;
-		Console.SetError(registro);
-		try { O("espera 1", "pulsa " + F + "Punto Botones/Boton Descargar"); }
-		finally { Console.SetError(antes); }
-		Assert.Contains("Utils.abreMarketApp(com.unity3d.player.UnityPlayer.currentActivity, com.ejemplo.motorspeed)", registro.ToString());
+		Assert.Null(Anfitrion.Busca(F + "Punto Botones/Boton Descargar"));
+		Assert.Contains("Utils.abreApp(com.unity3d.player.UnityPlayer.currentActivity, com.ejemplo.motorspeed)", PulsaYRegistra(F + "Punto Botones/Boton Jugar"));
+		O("pulsa " + F + "Boton Volver", "espera 2", "pulsa " + M + "Isla Sports Classic/Mapa/Bandera Galaxy");
+		Hasta("Diapositiva 1/Descripcion: Galaxy 1");
+		Assert.Null(Anfitrion.Busca(F + "Punto Botones/Boton Jugar"));
+		Assert.Contains("Utils.abreMarketApp(com.unity3d.player.UnityPlayer.currentActivity, com.ejemplo.galaxy)", PulsaYRegistra(F + "Punto Botones/Boton Descargar"));
 	}
 
 	[Fact]

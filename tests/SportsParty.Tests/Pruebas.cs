@@ -68,10 +68,10 @@ static class Pruebas
 			"pulsa Panel Entrar/Contenedor/Boton Entrar");
 	}
 
-	// Arranca el juego y entra con esa cuenta hasta la isla.
-	public static void EntraEnLaIsla(ServidorPrueba s, string prefs, string nombre)
+	// Arranca el juego (con esas apps en el dispositivo) y entra con esa cuenta hasta la isla.
+	public static void EntraEnLaIsla(ServidorPrueba s, string prefs, string nombre, params string[] instaladas)
 	{
-		Anfitrion.Inicia(s.Url, prefs);
+		Anfitrion.Inicia(s.Url, prefs, instaladas);
 		Entra(nombre, Clave);
 		Hasta("Avatar Usuario/Ribbon/Nombre: " + nombre);
 	}
