@@ -262,13 +262,10 @@ namespace CyvaRex.SportsParty {
 			rectTransform.localScale = new Vector3(paso, paso, 1f);
 		}
 
-		/// <summary>
-		/// EMAIL has no matching branch, so asking to hide it does nothing and its callback is
-		/// never called.
-		/// </summary>
 		public void OcultaBoton(Accion boton, Action callback) {
 			botonAOcultar = null;
 			if (boton == Accion.VER_VIDEO) botonAOcultar = botonVideo.GetComponent<RectTransform>();
+			if (boton == Accion.EMAIL) botonAOcultar = botonEmail.GetComponent<RectTransform>();
 			if (boton == Accion.COMPARTIR) botonAOcultar = botonComparte.GetComponent<RectTransform>();
 			if (boton == Accion.VALORAR) botonAOcultar = botonValorar.GetComponent<RectTransform>();
 			if (botonAOcultar != null) {

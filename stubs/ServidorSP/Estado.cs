@@ -69,7 +69,7 @@ public class Estado
 			Vehiculos[v.Id] = v;
 		}
 		foreach (string n in NombresSP)
-			u.LogrosSP[n] = new Logro { Nombre = n, Codigo = NuevoCodigo(), Premio = n.StartsWith("SP_DIAS_") ? 10 * (n[^1] - '0') : 100 };
+			u.LogrosSP[n] = new Logro { Nombre = n, Codigo = NuevoCodigo(), Premio = n.StartsWith("SP_DIAS_") ? 10 * (n[^1] - '0') : 50 };
 		Usuarios.Add(u);
 		return u;
 	}

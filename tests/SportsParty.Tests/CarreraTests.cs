@@ -23,19 +23,6 @@ public class CarreraTests : IDisposable
 	public CarreraTests(ServidorPrueba servidor) => s = servidor;
 	public void Dispose() => File.Delete(prefs);
 
-	// Deja correr el juego hasta que se cumpla la condición (o falla con lo que hay en pantalla).
-	// Con "orden", la repite mientras tanto (un botón no responde mientras su pantalla se anima).
-	static void Hasta(Func<bool> cumple, double segundos = 20, string orden = null, Action antes = null)
-	{
-		for (var fin = DateTime.Now.AddSeconds(segundos); !cumple(); Anfitrion.Espera(0.25))
-		{
-			Assert.True(DateTime.Now < fin, "no llega; en pantalla:\n" + P());
-			antes?.Invoke();
-			if (orden != null) O(orden);
-		}
-	}
-	static void Hasta(string texto, double segundos = 20) => Pruebas.Hasta(texto, segundos);
-
 	// Del arranque a la ficha de Crazy Race: en línea como invitado, o sin conexión.
 	void ALaFicha(bool enLinea = true, bool avisosVistos = true)
 	{

@@ -84,15 +84,17 @@ public class LogrosYMonedasTests : IDisposable
 			"pulsa " + Popup + "Zona Video/Boton Video", "mensaje AndroidUtils LanzaCartelaCallback 0", "espera 2");
 		Assert.Contains(Monedas + "10\n", P());           // sin ver el vídeo entero no hay monedas
 		O("pulsa " + Popup + "Zona Video/Boton Video", "mensaje AndroidUtils LanzaCartelaCallback 1");
-		Hasta(Monedas + "110\n");
+		Hasta(Monedas + "60\n");
 		O("espera 1", "pulsa " + Popup + "Zona Comparte/Boton Comparte");
-		Hasta(Monedas + "210\n");
+		Hasta(Monedas + "110\n");
 		const string D = M + "Editor Datos Usuario/Modificar Datos/";
 		O("espera 1", "pulsa " + Popup + "Zona Email/Boton Email", "espera 1", "pulsa " + M + "Editor Datos Usuario/Botones Tabs/Boton Tab Mis Datos",
 			"escribe " + D + "Email Usuario " + n + "@ejemplo.test", "escribe " + D + "Email Usuario Repetir " + n + "@ejemplo.test",
 			"pulsa " + D + "Interruptor Mayor de Edad/Boton Mayor de Edad", "pulsa " + M + "Editor Datos Usuario/Boton Guardar");
-		Hasta(Monedas + "310\n");
+		Hasta(Monedas + "160\n");
 		Assert.Equal(1, Perfil(s, id).GetProperty("mayor_edad").GetInt32());
+		Hasta(() => Anfitrion.Busca(Popup + "Zona Email/Boton Email").transform.localScale.x == 0f);   // el botón del e-mail se va
+		Hasta(() => !P().Contains("Espera/"));                                                          // y la espera termina
 	}
 
 	[Fact]
@@ -111,7 +113,7 @@ public class LogrosYMonedasTests : IDisposable
 		O("espera 1", "escribe " + V + "Texto Opinion Input/Texto Más pistas de nieve", "pulsa " + V + "Boton Derecho");
 		Hasta(V + "Titulo: ¡Gracias por tu tiempo!");
 		O("espera 1", "pulsa " + V + "Boton Derecho");
-		Hasta(Monedas + "110\n");
+		Hasta(Monedas + "60\n");
 		Assert.DoesNotContain("Pantalla Valorar", P());
 	}
 

@@ -119,8 +119,8 @@ public class OnlineTests
 
 		Assert.Equal(S.EmailUsuarioStatus.CORRECTO, s.Espera<S.EmailUsuarioStatus>(fin => Online.EmailUsuario(id, nombre + "@correo.es", true, fin)));
 		Assert.NotEqual(string.Empty, Core.esperandoMailParaMonedasCod);
-		Assert.Equal(100, Core.esperandoMailParaMonedasRecompensa);
-		Assert.Equal((S.RedimirStatus.CORRECTO, 100), s.Espera<(S.RedimirStatus, int)>(fin => Online.Redimir(id, Core.esperandoMailParaMonedasCod, (r, premio) => fin((r, premio)))));
+		Assert.Equal(50, Core.esperandoMailParaMonedasRecompensa);
+		Assert.Equal((S.RedimirStatus.CORRECTO, 50), s.Espera<(S.RedimirStatus, int)>(fin => Online.Redimir(id, Core.esperandoMailParaMonedasCod, (r, premio) => fin((r, premio)))));
 		Assert.Equal(S.RedimirStatus.ERROR, s.Espera<(S.RedimirStatus, int)>(fin => Online.Redimir(id, Core.esperandoMailParaMonedasCod, (r, premio) => fin((r, premio)))).Item1);
 
 		Assert.Equal(S.CambiaPasswordStatus.ERROR, s.Espera<S.CambiaPasswordStatus>(fin => Online.CambiaPassword(id, nueva, nueva, fin)));
@@ -132,7 +132,7 @@ public class OnlineTests
 		Assert.Equal(new[] { 4, 1, 6, 3, 2, 5, 1 }, UsuarioLocal.Usuario.CaracteristicasAvatar);
 		Assert.Equal(nombre + "@correo.es", UsuarioLocal.Usuario.Email);
 		Assert.True(UsuarioLocal.Usuario.MayorEdad);
-		Assert.Equal(100, UsuarioLocal.Usuario.Monedas);
+		Assert.Equal(50, UsuarioLocal.Usuario.Monedas);
 	}
 
 	[Fact]
@@ -212,11 +212,11 @@ public class OnlineTests
 
 		var video = s.Espera<(S.LogroStatus, string, int)>(fin => Online.Logro(id, LogroDefinicion.Cual.SP_VER_VIDEO, true, (r, codigo, premio) => fin((r, codigo, premio))));
 		Assert.Equal(S.LogroStatus.CORRECTO, video.Item1);
-		Assert.Equal(100, video.Item3);
+		Assert.Equal(50, video.Item3);
 
 		var comparte = s.Espera<(S.LogroStatus, string, int)>(fin => Online.Logro(id, LogroDefinicion.Cual.SP_COMPARTIR_RRSS, false, (r, codigo, premio) => fin((r, codigo, premio))));
 		Assert.Equal(S.LogroStatus.CORRECTO, comparte.Item1);
-		Assert.Equal((S.RedimirStatus.CORRECTO, 100), s.Espera<(S.RedimirStatus, int)>(fin => Online.Redimir(id, comparte.Item2, (r, premio) => fin((r, premio)))));
+		Assert.Equal((S.RedimirStatus.CORRECTO, 50), s.Espera<(S.RedimirStatus, int)>(fin => Online.Redimir(id, comparte.Item2, (r, premio) => fin((r, premio)))));
 		Assert.Equal(S.LogroStatus.ERROR, s.Espera<(S.LogroStatus, string, int)>(fin => Online.Logro(id, LogroDefinicion.Cual.SP_COMPARTIR_RRSS, true, (r, codigo, premio) => fin((r, codigo, premio)))).Item1);
 
 		Assert.Equal(S.ValorarStatus.CORRECTO, s.Espera<S.ValorarStatus>(fin => Online.Valorar(id, "sp", true, false, "", fin)));

@@ -25,6 +25,18 @@ static class Pruebas
 			Assert.True(DateTime.Now < fin, "no aparece «" + texto + "»; en pantalla:\n" + P());
 	}
 
+	// Deja correr el juego hasta que se cumpla la condición (o falla con lo que hay en pantalla).
+	// Con "orden", la repite mientras tanto (un botón no responde mientras su pantalla se anima).
+	public static void Hasta(Func<bool> cumple, double segundos = 20, string orden = null, Action antes = null)
+	{
+		for (var fin = DateTime.Now.AddSeconds(segundos); !cumple(); Anfitrion.Espera(0.25))
+		{
+			Assert.True(DateTime.Now < fin, "no llega; en pantalla:\n" + P());
+			antes?.Invoke();
+			if (orden != null) O(orden);
+		}
+	}
+
 	// Una petición al servidor de la prueba, como la haría el juego.
 	public static string Envia(ServidorPrueba s, string ruta, Dictionary<string, string> campos) =>
 		http.PostAsync(s.Url + ruta, new FormUrlEncodedContent(campos)).Result.Content.ReadAsStringAsync().Result;
