@@ -37,7 +37,8 @@ public class EnergiaYAjustesTests : IDisposable
 		Lee(s, "/sp/usuarios/iniciar-partida/" + id);                   // dos partidas: 3 bloques de 5
 		Juega(s, id, packs1: 1, packs5: 1);
 		EntraEnLaIsla(s, prefs, n);
-		O("espera 5", "pulsa " + M + "Barras Superiores/Barra Energia/Boton Anadir", "espera 1.5", "pulsa " + M + "Anadir Energia/Boton Pack Pequeno");
+		Hasta(() => P().Contains(M + "Anadir Energia/"), 20, "pulsa " + M + "Barras Superiores/Barra Energia/Boton Anadir");   // tras la recompensa del día
+		O("espera 1.5", "pulsa " + M + "Anadir Energia/Boton Pack Pequeno");
 		Hasta("Anadir Energia/Imagen Pack Pequeno/Contador Fondo/Texto: 0");
 		Assert.Equal(4, UsuarioLocal.Usuario.LastBloqueEnergiaCual);
 
