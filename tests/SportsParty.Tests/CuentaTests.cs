@@ -90,7 +90,8 @@ public class CuentaTests : IDisposable
 		var n = Nombre();
 		Anfitrion.Inicia(s.Url, prefs);
 		Invitado();
-		O("espera 5", "pulsa " + M + "Avatar Usuario/Boton Registrar");   // tras la recompensa del día
+		TrasLaRecompensaDelDia();
+		O("pulsa " + M + "Avatar Usuario/Boton Registrar");
 		Hasta("Boton Registrar/Texto: Registrarme");
 		Registra(M + "Pantalla Entrada/Panel Nuevo", n);
 		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
@@ -124,7 +125,8 @@ public class CuentaTests : IDisposable
 		var n = Nombre();
 		CreaCuenta(n);
 		EntraEnLaIsla(s, prefs, n);
-		O("espera 5", "pulsa " + M + "Avatar Usuario/Boton Salir");      // tras la recompensa del día
+		TrasLaRecompensaDelDia();
+		O("pulsa " + M + "Avatar Usuario/Boton Salir");
 		Hasta("Ya tengo cuenta");
 		Assert.DoesNotContain("sp_usuario", File.ReadAllText(prefs));
 	}

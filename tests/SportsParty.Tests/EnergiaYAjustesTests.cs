@@ -37,8 +37,8 @@ public class EnergiaYAjustesTests : IDisposable
 		Lee(s, "/sp/usuarios/iniciar-partida/" + id);                   // dos partidas: 3 bloques de 5
 		Juega(s, id, packs1: 1, packs5: 1);
 		EntraEnLaIsla(s, prefs, n);
-		Hasta(() => P().Contains(M + "Anadir Energia/"), 20, "pulsa " + M + "Barras Superiores/Barra Energia/Boton Anadir");   // tras la recompensa del día
-		O("espera 1.5", "pulsa " + M + "Anadir Energia/Boton Pack Pequeno");
+		TrasLaRecompensaDelDia();
+		O("pulsa " + M + "Barras Superiores/Barra Energia/Boton Anadir", "espera 1.5", "pulsa " + M + "Anadir Energia/Boton Pack Pequeno");
 		Hasta("Anadir Energia/Imagen Pack Pequeno/Contador Fondo/Texto: 0");
 		Assert.Equal(4, UsuarioLocal.Usuario.LastBloqueEnergiaCual);
 
@@ -72,7 +72,8 @@ public class EnergiaYAjustesTests : IDisposable
 		var n = Nombre();
 		int id = CreaCuenta(s, n);
 		EntraEnLaIsla(s, prefs, n);
-		O("espera 5", "pulsa " + M + "Avatar Usuario/Boton Editar", "espera 1.5",
+		TrasLaRecompensaDelDia();
+		O("pulsa " + M + "Avatar Usuario/Boton Editar", "espera 1.5",
 			"pulsa " + E + "Modificar Avatar/Boton Caracteristica 2/Boton Inactivo", "pulsa " + E + "Modificar Avatar/Flecha Derecha",
 			"pulsa " + E + "Botones Tabs/Boton Tab Mis Datos", "espera 1",
 			"escribe " + E + "Modificar Datos/Email Usuario " + n + "@ejemplo.test", "escribe " + E + "Modificar Datos/Email Usuario Repetir " + n + "@ejemplo.test",

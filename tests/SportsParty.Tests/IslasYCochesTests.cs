@@ -27,7 +27,7 @@ public class IslasYCochesTests : IDisposable
 		int id = CreaCuenta(s, n);
 		prepara?.Invoke(id);
 		EntraEnLaIsla(s, prefs, n, instaladas);
-		O("espera 5");
+		TrasLaRecompensaDelDia();
 		return id;
 	}
 

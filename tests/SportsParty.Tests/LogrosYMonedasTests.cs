@@ -24,8 +24,8 @@ public class LogrosYMonedasTests : IDisposable
 	{
 		Anfitrion.Inicia(s.Url, prefs);
 		Entra(nombre, Clave);
-		Hasta(Monedas + "10\n");
-		O("espera 3");
+		TrasLaRecompensaDelDia();
+		Assert.Contains(Monedas + "10\n", P());
 	}
 
 	[Fact]

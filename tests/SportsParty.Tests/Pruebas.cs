@@ -80,6 +80,13 @@ static class Pruebas
 			"pulsa Panel Entrar/Contenedor/Boton Entrar");
 	}
 
+	// La recompensa del primer acceso del día: su aviso sale y se va (mientras tanto el menú no atiende).
+	public static void TrasLaRecompensaDelDia()
+	{
+		Hasta("Reto Diario/Punto Bocadillo/Bocadillo/Texto: ");
+		Hasta(() => !P().Contains("Reto Diario/Punto Bocadillo"));
+	}
+
 	// Arranca el juego (con esas apps en el dispositivo) y entra con esa cuenta hasta la isla.
 	public static void EntraEnLaIsla(ServidorPrueba s, string prefs, string nombre, params string[] instaladas)
 	{
