@@ -14,7 +14,7 @@ public class CuentaTests : IDisposable
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "cuenta-prefs-" + Guid.NewGuid().ToString("N"));
 
 	public CuentaTests(ServidorPrueba servidor) => s = servidor;
-	public void Dispose() => File.Delete(prefs);
+	public void Dispose() { File.Delete(prefs); File.Delete(prefs + ".guardado"); }
 
 	int CreaCuenta(string nombre, string email = null) => Pruebas.CreaCuenta(s, nombre, email);
 
@@ -103,7 +103,6 @@ public class CuentaTests : IDisposable
 
 		Anfitrion.Inicia(s.Url, prefs + ".guardado");                      // la cuenta nueva entra sola
 		Hasta("Avatar Usuario/Ribbon/Nombre: " + n);
-		File.Delete(prefs + ".guardado");
 	}
 
 	[Fact]

@@ -85,8 +85,7 @@ public class EnergiaYAjustesTests : IDisposable
 
 		O("escribe " + E + "Modificar Datos/Password Nuevo Usuario nuevaclave", "escribe " + E + "Modificar Datos/Password Nuevo Usuario Repetir nuevaclave",
 			"pulsa " + E + "Boton Guardar");
-		for (var fin = DateTime.Now.AddSeconds(20); P().Contains(E + "Modificar Datos/Ribbon"); Anfitrion.Espera(0.25))
-			Assert.True(DateTime.Now < fin, "el editor no se cierra:\n" + P());
+		Hasta(() => !P().Contains(E + "Modificar Datos/Ribbon"), motivo: "el editor no se cierra");
 		var u = Perfil(s, id);
 		Assert.Equal("0|1|0|0|0|0|0", u.GetProperty("avatar").GetString());
 		Assert.Equal(n + "@ejemplo.test", u.GetProperty("email").GetString());

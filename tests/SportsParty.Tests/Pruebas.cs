@@ -19,19 +19,15 @@ static class Pruebas
 	public static string Nombre() => "t" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
 	// Deja correr el juego hasta ver el texto (o falla con lo que hay en pantalla).
-	public static void Hasta(string texto, double segundos = 20)
-	{
-		for (var fin = DateTime.Now.AddSeconds(segundos); !P().Contains(texto); Anfitrion.Espera(0.25))
-			Assert.True(DateTime.Now < fin, "no aparece «" + texto + "»; en pantalla:\n" + P());
-	}
+	public static void Hasta(string texto, double segundos = 20) => Hasta(() => P().Contains(texto), segundos, motivo: "no aparece «" + texto + "»");
 
 	// Deja correr el juego hasta que se cumpla la condición (o falla con lo que hay en pantalla).
 	// Con "orden", la repite mientras tanto (un botón no responde mientras su pantalla se anima).
-	public static void Hasta(Func<bool> cumple, double segundos = 20, string orden = null, Action antes = null)
+	public static void Hasta(Func<bool> cumple, double segundos = 20, string orden = null, Action antes = null, string motivo = "no llega")
 	{
 		for (var fin = DateTime.Now.AddSeconds(segundos); !cumple(); Anfitrion.Espera(0.25))
 		{
-			Assert.True(DateTime.Now < fin, "no llega; en pantalla:\n" + P());
+			Assert.True(DateTime.Now < fin, motivo + "; en pantalla:\n" + P());
 			antes?.Invoke();
 			if (orden != null) O(orden);
 		}
