@@ -442,6 +442,7 @@ namespace CyvaRex.SportsParty {
 		public static void FinPartida(ResultadoPartida resultado, Action<bool> callback) {
 
 			UsuarioLocal.Usuario.Monedas += resultado.monedasRecogidas;
+			callbackAnadeMonedas = null;
 			AnadeMonedasResultado(AnadirMonedas.Resultado.OK);
 
 			UsuarioLocal.Usuario.PacksGrandes += resultado.cyvarexGrandesRecogidos;
@@ -712,16 +713,18 @@ namespace CyvaRex.SportsParty {
 
 		public static void CompartirMuestra(Action<bool> compartido) {
 			// Only WebGL waits for a reply through CompartirFin. The native paths report success
-			// right away, whatever the user does.
+			// right away, whatever the user does; other platforms can't share.
 			if (Config.plataforma == Config.Plataforma.WEB_GL) {
 				callbackCompartir = compartido;
 				Application.ExternalEval("compartir()");
 			} else if (Config.plataforma == Config.Plataforma.ANDROID) {
 				AndroidUtils.Comparte(Config.compartirAsunto, Config.compartirCuerpo);
 				compartido(true);
-			} else {
+			} else if (Config.plataforma == Config.Plataforma.IOS) {
 				IOSUtils.Comparte(Config.compartirAsunto, Config.compartirCuerpo, Config.compartirUri);
 				compartido(true);
+			} else {
+				compartido(false);
 			}
 
 

@@ -70,7 +70,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAPIStatus != null) callbackAPIStatus(APIStatusStatus.OFFLINE);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackAPIStatus != null) callbackAPIStatus(APIStatusStatus.ERROR);
 					}
@@ -138,7 +138,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = password;
 							if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.ERROR);
 					}
@@ -207,7 +207,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = passwordNuevo;
 							if(callbackRegistraInvitado != null) callbackRegistraInvitado(RegistraInvitadoStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackRegistraInvitado != null) callbackRegistraInvitado(RegistraInvitadoStatus.ERROR);
 					}
@@ -256,7 +256,10 @@ namespace CyvaRex.SportsParty{
 		private IEnumerator GetLoginUsuarioAsync(object[] parametros){
 			string usuario = parametros[0].ToString();
 			string password = parametros[1].ToString();
-			WWW peticionLogin = new WWW(Config.uriSPapi + "/sp/usuarios/login/" + Uri.EscapeDataString(usuario) + "/" + Uri.EscapeDataString(password));
+			WWWForm peticionLoginParametros = new WWWForm();
+			peticionLoginParametros.AddField("nombre", usuario);
+			peticionLoginParametros.AddField("password", password);
+			WWW peticionLogin = new WWW(Config.uriSPapi + "/sp/usuarios/login", peticionLoginParametros);
 			yield return peticionLogin;
 			if(string.IsNullOrEmpty(peticionLogin.error)){
 				if(statusLoginUsuario == LoginUsuarioStatus.OBTENIENDO){
@@ -266,14 +269,14 @@ namespace CyvaRex.SportsParty{
 
 						if((bool) loginUsuarioObject["error"]){
 							LoginUsuarioMensaje = loginUsuarioObject["err_msg"].ToString();
-							if(callbackLoginUsuario != null) callbackLoginUsuario(LoginUsuarioStatus.ERROR);
+							if(callbackLoginUsuario != null) callbackLoginUsuario(LoginUsuarioStatus.INCORRECTO);
 						}else{
 							Dictionary<string,object> statusLoginUsuarioObjectLogin = (Dictionary<string,object>) loginUsuarioObject["login"];
 							UsuarioLocal.Usuario.IdUsuario = int.Parse(statusLoginUsuarioObjectLogin["id_usuario"].ToString());
 							UsuarioLocal.Usuario.PasswordUsuario = password;
 							if(callbackLoginUsuario != null) callbackLoginUsuario(LoginUsuarioStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackLoginUsuario != null) callbackLoginUsuario(LoginUsuarioStatus.ERROR);
 					}
@@ -351,9 +354,6 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.LastBloqueEnergiaCual = int.Parse(usuarioDatosObjectUsuario["energia"].ToString());
 							UsuarioLocal.Usuario.LastBloqueEnergiaCuando = int.Parse(usuarioDatosObjectUsuario["energia_ultima_recarga"].ToString());
 
-							// Datos correctos
-							if(callbackUsuarioDatos != null) callbackUsuarioDatos(UsuarioDatosStatus.CORRECTO);
-
 							if(usuarioDatosObjectUsuario["vehiculos"].GetType().Equals(typeof(List<object>))){
 								// Para el caso de la lista vacía
 							}else{
@@ -422,8 +422,11 @@ namespace CyvaRex.SportsParty{
 								}
 							}
 							UsuarioLocal.Usuario.LogrosSportsParty = logrosSportsPartyApi;
+
+							// Datos correctos
+							if(callbackUsuarioDatos != null) callbackUsuarioDatos(UsuarioDatosStatus.CORRECTO);
 						}
-					}catch(NullReferenceException e){
+					}catch(Exception e){
 						string exString = e.Message;
 						if(callbackUsuarioDatos != null) callbackUsuarioDatos(UsuarioDatosStatus.ERROR);
 					}
@@ -482,7 +485,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAvatarUsuario != null) callbackAvatarUsuario(AvatarUsuarioStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackAvatarUsuario != null) callbackAvatarUsuario(AvatarUsuarioStatus.ERROR);
 					}
@@ -558,7 +561,7 @@ namespace CyvaRex.SportsParty{
 							// Éxito
 							if(callbackEmailUsuario != null) callbackEmailUsuario(EmailUsuarioStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackEmailUsuario != null) callbackEmailUsuario(EmailUsuarioStatus.ERROR);
 					}
@@ -620,7 +623,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = passwordNuevo;
 							if(callbackCambiaPassword != null) callbackCambiaPassword(CambiaPasswordStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackCambiaPassword != null) callbackCambiaPassword(CambiaPasswordStatus.ERROR);
 					}
@@ -674,12 +677,12 @@ namespace CyvaRex.SportsParty{
 					statusRenombraUsuario = RenombraUsuarioStatus.NINGUNO;
 					try {
 						Dictionary<string,object> RenombraUsuarioObject = (Dictionary<string,object>) Json.Deserialize(peticionRenombrar.text);
-						if(RenombraUsuarioObject["error"].ToString() == "true"){
+						if(RenombraUsuarioObject["error"].ToString().ToLower() == "true"){
 							if(callbackRenombraUsuario != null) callbackRenombraUsuario(RenombraUsuarioStatus.ERROR);
 						}else{
 							if(callbackRenombraUsuario != null) callbackRenombraUsuario(RenombraUsuarioStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackRenombraUsuario != null) callbackRenombraUsuario(RenombraUsuarioStatus.ERROR);
 					}
@@ -704,6 +707,8 @@ namespace CyvaRex.SportsParty{
 		private System.Action<AnadeEnergiaStatus> callbackAnadeEnergia;
 		private AnadeEnergiaStatus statusAnadeEnergia;
 		public static string AnadeEnergiaMensaje;
+		private Coroutine coroutineGetAnadeEnergiaAsync;
+		private Coroutine coroutineGetAnadeEnergiaTimeout;
 		// AnadeEnergia (PUNTO ENTRADA)
 		public static void AnadeEnergia(int idUsuario, int energia, System.Action<AnadeEnergiaStatus> callback){
 			if(instancia != null){
@@ -714,8 +719,12 @@ namespace CyvaRex.SportsParty{
 		private void GetAnadeEnergia(int idUsuario, int energia, System.Action<AnadeEnergiaStatus> callback){
 			callbackAnadeEnergia = callback;
 			statusAnadeEnergia = AnadeEnergiaStatus.OBTENIENDO;
-			StartCoroutine(GetAnadeEnergiaAsync (idUsuario, energia));
-			StartCoroutine (GetAnadeEnergiaTimeout ());
+
+			if(coroutineGetAnadeEnergiaAsync != null) StopCoroutine(coroutineGetAnadeEnergiaAsync);
+			if(coroutineGetAnadeEnergiaTimeout != null) StopCoroutine(coroutineGetAnadeEnergiaTimeout);
+
+			coroutineGetAnadeEnergiaAsync = StartCoroutine(GetAnadeEnergiaAsync (idUsuario, energia));
+			coroutineGetAnadeEnergiaTimeout = StartCoroutine (GetAnadeEnergiaTimeout ());
 		}
 		// AnadeEnergia (CORRUTINA)
 		private IEnumerator GetAnadeEnergiaAsync(int idUsuario, int energia){
@@ -734,7 +743,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAnadeEnergia != null) callbackAnadeEnergia(AnadeEnergiaStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackAnadeEnergia != null) callbackAnadeEnergia(AnadeEnergiaStatus.ERROR);
 					}
@@ -807,7 +816,7 @@ namespace CyvaRex.SportsParty{
 							// Sigue todo OK
 							if(callbackIniciaPartida != null) callbackIniciaPartida(IniciaPartidaStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackIniciaPartida != null) callbackIniciaPartida(IniciaPartidaStatus.ERROR);
 					}
@@ -878,6 +887,7 @@ namespace CyvaRex.SportsParty{
 				peticionFinPartidaDatos.AddField("packs_energia_5", resultado.cyvarexGrandesRecogidos);
 				WWW peticionFinPartida = new WWW(Config.uriSPapi + "/sp/usuarios/finalizar-partida/" + idUsuario, peticionFinPartidaDatos);
 				yield return peticionFinPartida;
+				if(statusFinPartida != FinPartidaStatus.OBTENIENDO) yield break;
 				statusFinPartida = FinPartidaStatus.NINGUNO;
 
 				if(string.IsNullOrEmpty(peticionFinPartida.error)){
@@ -952,6 +962,7 @@ namespace CyvaRex.SportsParty{
 				peticionMejoraDatos.AddField("precio", precio);
 				WWW peticionMejora = new WWW(Config.uriSPapi + "/sp/vehiculos/mejorar/" + idVehiculo, peticionMejoraDatos);
 				yield return peticionMejora;
+				if(statusMejora != MejoraStatus.OBTENIENDO) yield break;
 				statusMejora = MejoraStatus.NINGUNO;
 				if(string.IsNullOrEmpty(peticionMejora.error)){
 					Dictionary<string,object> MejoraObject = (Dictionary<string,object>) Json.Deserialize(peticionMejora.text);
@@ -1003,6 +1014,7 @@ namespace CyvaRex.SportsParty{
 			if(statusRanking == RankingStatus.OBTENIENDO){
 				WWW peticionRanking = new WWW(Config.uriSPapi + "/sp/puntos/juego/" + idJuego);
 				yield return peticionRanking;
+				if(statusRanking != RankingStatus.OBTENIENDO) yield break;
 				statusRanking = RankingStatus.NINGUNO;
 				if(string.IsNullOrEmpty(peticionRanking.error)){
 					Dictionary<string,object> RankingObject = (Dictionary<string,object>) Json.Deserialize(peticionRanking.text);
@@ -1061,6 +1073,7 @@ namespace CyvaRex.SportsParty{
 				peticionRedimirDatos.AddField("codigos", codigo);
 				WWW peticionRedimir = new WWW(Config.uriSPapi + "/sp/usuarios/redimir-logros/" + idUsuario, peticionRedimirDatos);
 				yield return peticionRedimir;
+				if(statusRedimir != RedimirStatus.OBTENIENDO) yield break;
 				statusRedimir = RedimirStatus.NINGUNO;
 				if(string.IsNullOrEmpty(peticionRedimir.error)){
 					Dictionary<string,object> RedimirObject = (Dictionary<string,object>) Json.Deserialize(peticionRedimir.text);
@@ -1124,6 +1137,7 @@ namespace CyvaRex.SportsParty{
 				peticionLogroDatos.AddField("logros", logro.ToString());
 				WWW peticionLogro = new WWW(Config.uriSPapi + "/sp/usuarios/desbloq-logros/" + idUsuario, peticionLogroDatos);
 				yield return peticionLogro;
+				if(statusLogro != LogroStatus.OBTENIENDO) yield break;
 				statusLogro = LogroStatus.NINGUNO;
 				if(string.IsNullOrEmpty(peticionLogro.error)){
 					Dictionary<string,object> LogroObject = (Dictionary<string,object>) Json.Deserialize(peticionLogro.text);
@@ -1204,6 +1218,7 @@ namespace CyvaRex.SportsParty{
 				peticionValorarDatos.AddField("comentario", comentario);
 				WWW peticionValorar = new WWW(Config.uriSPapi + "/sp/valoraciones/nueva", peticionValorarDatos);
 				yield return peticionValorar;
+				if(statusValorar != ValorarStatus.OBTENIENDO) yield break;
 				statusValorar = ValorarStatus.NINGUNO;
 				if(string.IsNullOrEmpty(peticionValorar.error)){
 					Dictionary<string,object> ValorarObject = (Dictionary<string,object>) Json.Deserialize(peticionValorar.text);
@@ -1266,7 +1281,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackRecuperarPassword != null) callbackRecuperarPassword(RecuperarPasswordStatus.CORRECTO);
 						}
-					}catch(NullReferenceException ex){
+					}catch(Exception ex){
 						string exString = ex.Message;
 						if(callbackRecuperarPassword != null) callbackRecuperarPassword(RecuperarPasswordStatus.ERROR);
 					}

@@ -227,6 +227,8 @@ namespace CyvaRex.SportsParty {
           if (usuario.Length < Config.nombreLongitudMinima || usuario.Length > Config.nombreLongitudMaxima
               || password.Length < Config.passwordLongitudMinima || password.Length > Config.passwordLongitudMaxima
               || passwordRepetida.Length < Config.passwordLongitudMinima || passwordRepetida.Length > Config.passwordLongitudMaxima
+              || UsuarioLocal.ValidaNombreDeUsuario(usuario) != UsuarioLocal.ErrorNombreUsuario.NOMBRE_CORRECTO
+              || UsuarioLocal.ValidaPassword(password) != UsuarioLocal.ErrorPassword.PASSWORD_CORRECTO
               || password != passwordRepetida || condiciones == false)
           {
             // Borramos el bocadillo activo
@@ -369,6 +371,10 @@ namespace CyvaRex.SportsParty {
                         callbackAccion(Accion.REGISTRADO);
                       }
                     }
+                    else if (callbackError != null)
+                    {
+                      callbackError("Ocurrió un error al intentar conectar con nuestros servidores" + "\n\n" + "Vuelve a intentarlo en unos minutos");
+                    }
                   });
                 }
               };
@@ -388,7 +394,9 @@ namespace CyvaRex.SportsParty {
           string password = panelExistente.InputPassword.Texto;
 
           if (usuario.Length < Config.nombreLongitudMinima || usuario.Length > Config.nombreLongitudMaxima
-              || password.Length < Config.passwordLongitudMinima || password.Length > Config.passwordLongitudMaxima)
+              || password.Length < Config.passwordLongitudMinima || password.Length > Config.passwordLongitudMaxima
+              || UsuarioLocal.ValidaNombreDeUsuario(usuario) != UsuarioLocal.ErrorNombreUsuario.NOMBRE_CORRECTO
+              || UsuarioLocal.ValidaPassword(password) != UsuarioLocal.ErrorPassword.PASSWORD_CORRECTO)
           {
 
             // Borramos el bocadillo activo
@@ -425,7 +433,7 @@ namespace CyvaRex.SportsParty {
           // Realizamos llamada a web
           Online.LoginUsuario(usuario, Seguridad.HasheaCadenaSalt(password), (estado) =>
           {
-            if (estado == Online.LoginUsuarioStatus.ERROR)
+            if (estado == Online.LoginUsuarioStatus.ERROR || estado == Online.LoginUsuarioStatus.INCORRECTO)
             {
               Espera.CompletadoResultadoEspera = false;
 
@@ -462,6 +470,18 @@ namespace CyvaRex.SportsParty {
                   {
                     callbackAccion(Accion.LOGUEADO);
                   }
+                }
+                else
+                {
+                  Espera.CompletadoResultadoEspera = false;
+
+                  Espera.OnOcultaEspera = () =>
+                  {
+                    if (callbackError != null)
+                    {
+                      callbackError("Ocurrió un error al intentar conectar con nuestros servidores" + "\n\n" + "Vuelve a intentarlo en unos minutos");
+                    }
+                  };
                 }
               });
             }

@@ -38,15 +38,15 @@ public class UniWebViewEdgeInsets
 	}
 
 	/// <summary>
-	/// The left operand must be non-null; a null right operand compares unequal.
+	/// Two null operands compare equal; one null operand compares unequal.
 	/// </summary>
 	public static bool operator ==(UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2)
 	{
-		return inset1.Equals (inset2);
+		return Equals (inset1, inset2);
 	}
 
 	public static bool operator !=(UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2)
 	{
-		return !inset1.Equals (inset2);
+		return !Equals (inset1, inset2);
 	}
 }

@@ -15,7 +15,7 @@ public struct UniWebViewMessage
 			scheme = schemeSplitArray[0];
 			string urlBodyString = string.Empty;
 			for (int i = 1; i < schemeSplitArray.Length; i++) {
-				urlBodyString = urlBodyString + schemeSplitArray[i];
+				urlBodyString = urlBodyString + (i > 1 ? "://" : string.Empty) + schemeSplitArray[i];
 			}
 
 			// Only the parts before the first and second '?' are used; anything after a second '?'

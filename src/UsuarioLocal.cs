@@ -478,7 +478,7 @@ namespace CyvaRex.SportsParty
 					string desbloqueos = PlayerPrefs.GetString(idJuego + "_desbloqueos");
 					Dictionary<string, int[]> listadoDesbloqueos = new Dictionary<string, int[]>();
 					
-					string[] desbloqueoPorTipo = desbloqueos.Split('|');			
+					string[] desbloqueoPorTipo = desbloqueos.Split(new char[] {'|'}, System.StringSplitOptions.RemoveEmptyEntries);			
 					foreach (string tipo in desbloqueoPorTipo) 
 					{
 						string[] datos = tipo.Split(',');	
@@ -502,7 +502,7 @@ namespace CyvaRex.SportsParty
 					string desbloqueos = PlayerPrefs.GetString(idJuego + "_off_desbloqueos");
 					Dictionary<string, int[]> listadoDesbloqueos = new Dictionary<string, int[]>();
 
-					string[] desbloqueoPorTipo = desbloqueos.Split('|');			
+					string[] desbloqueoPorTipo = desbloqueos.Split(new char[] {'|'}, System.StringSplitOptions.RemoveEmptyEntries);			
 					foreach (string tipo in desbloqueoPorTipo) 
 					{
 						string[] datos = tipo.Split(',');	

@@ -69,10 +69,10 @@ public static class Programa
 			return Ok;
 		});
 
-		Get("/sp/usuarios/login/{nombre}/{password}", rv =>
+		Post("/sp/usuarios/login", (_, f) =>
 		{
-			var u = e.PorNombre(rv["nombre"]?.ToString());
-			if (u == null || u.Password != rv["password"]?.ToString()) return Error("Usuario o contraseña incorrectos");
+			var u = e.PorNombre(f("nombre"));
+			if (u == null || u.Password != f("password")) return Error("Usuario o contraseña incorrectos");
 			e.Busca(u.Id);
 			return new { error = false, login = new { id_usuario = u.Id } };
 		});
@@ -112,13 +112,12 @@ public static class Programa
 			return Ok;
 		});
 
-		// El cliente solo ve un error si "error" es la cadena "true" (Online.cs, RenombraUsuario).
 		Post("/sp/usuarios/renombrar/{id}", (rv, f) =>
 		{
 			var u = Id(rv);
-			if (u == null) return new { error = "true", err_msg = SinUsuario };
+			if (u == null) return Error(SinUsuario);
 			var otro = e.PorNombre(f("nombre"));
-			if (f("nombre") == "" || (otro != null && otro != u)) return new { error = "true", err_msg = "El nombre de usuario ya existe" };
+			if (f("nombre") == "" || (otro != null && otro != u)) return Error("El nombre de usuario ya existe");
 			u.Nombre = f("nombre");
 			return Ok;
 		});

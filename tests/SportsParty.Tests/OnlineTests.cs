@@ -48,16 +48,29 @@ public class OnlineTests
 	}
 
 	// Una carrera ganada en Crazy Race con monedas, un pack pequeño y los logros dados.
-	S.FinPartidaStatus FinPartida(int id, string partida, int monedas, params LogroDefinicion.Cual[] logros)
+	static ResultadoPartida Carrera(int monedas, params LogroDefinicion.Cual[] logros)
 	{
 		Core.JuegoActivo = new Core.DefinicionJuego { idJuego = "cr", coches = new Coche[0] };
 		UsuarioLocal.Usuario.ModoJuego["cr"] = Modo.CR_LLEGAR_A_META;
-		var resultado = new ResultadoPartida
+		return new ResultadoPartida
 		{
 			monedasRecogidas = monedas, cyvarexPequenosRecogidos = 1, logrosDesbloqueados = logros,
 			camposAdicionales = new Dictionary<ResultadoPartida.CampoAdicional, int> { [ResultadoPartida.CampoAdicional.CR_POSICION_LLEGADA] = 1 }
 		};
-		return s.Espera<S.FinPartidaStatus>(fin => Online.FinPartida(id, partida, resultado, fin));
+	}
+
+	S.FinPartidaStatus FinPartida(int id, string partida, int monedas, params LogroDefinicion.Cual[] logros) =>
+		s.Espera<S.FinPartidaStatus>(fin => Online.FinPartida(id, partida, Carrera(monedas, logros), fin));
+
+	// Lo que recibe quien llama cuando el tiempo límite vence antes de que el servidor responda (y este responde luego).
+	static List<T> TrasElTiempoLimite<T>(Action<Action<T>> llamada)
+	{
+		var recibido = new List<T>();
+		float limite = Config.timeoutSPapi;
+		Config.timeoutSPapi = 0;
+		try { llamada(recibido.Add); } finally { Config.timeoutSPapi = limite; }
+		for (var fin = DateTime.Now.AddSeconds(1); DateTime.Now < fin; System.Threading.Thread.Sleep(2)) UnityEngine.Motor.Fotograma();
+		return recibido;
 	}
 
 	[Fact]
@@ -79,10 +92,12 @@ public class OnlineTests
 		UsuarioLocal.Usuario.IdUsuario = -1;
 		Assert.Equal(S.LoginUsuarioStatus.CORRECTO, s.Espera<S.LoginUsuarioStatus>(fin => Online.LoginUsuario(nombre, clave, fin)));
 		Assert.Equal(id, UsuarioLocal.Usuario.IdUsuario);
-		Assert.Equal(S.LoginUsuarioStatus.ERROR, s.Espera<S.LoginUsuarioStatus>(fin => Online.LoginUsuario(nombre, Seguridad.HasheaCadenaSalt("otra"), fin)));
+		Assert.Equal(S.LoginUsuarioStatus.INCORRECTO, s.Espera<S.LoginUsuarioStatus>(fin => Online.LoginUsuario(nombre, Seguridad.HasheaCadenaSalt("otra"), fin)));
 		Assert.Equal("Usuario o contraseña incorrectos", Online.LoginUsuarioMensaje);
 
-		Datos(id);
+		// Quien llama recibe los datos ya completos, logros incluidos.
+		UsuarioLocal.Usuario.LogrosSportsParty = new Dictionary<LogroDefinicion.Cual, LogroDefinicion>();
+		Assert.Equal((S.UsuarioDatosStatus.CORRECTO, 10), s.Espera<(S.UsuarioDatosStatus, int)>(fin => Online.UsuarioDatos(id, r => fin((r, UsuarioLocal.Usuario.LogrosSportsParty.Count)))));
 		Assert.Equal(nombre, UsuarioLocal.Usuario.NombreUsuario);
 		Assert.Equal(5, UsuarioLocal.Usuario.LastBloqueEnergiaCual);
 		Assert.Equal(10, UsuarioLocal.Usuario.LogrosSportsParty.Count);
@@ -112,7 +127,8 @@ public class OnlineTests
 	[Fact]
 	public void Editar_perfil_avatar_email_y_contraseña()
 	{
-		string nombre = NombreNuevo(), clave = Seguridad.HasheaCadenaSalt("secreto3"), nueva = Seguridad.HasheaCadenaSalt("secreto4");
+		string nombre = NombreNuevo(), ocupado = NombreNuevo(), clave = Seguridad.HasheaCadenaSalt("secreto3"), nueva = Seguridad.HasheaCadenaSalt("secreto4");
+		Registra(ocupado, clave);
 		int id = Registra(nombre, clave);
 
 		Assert.Equal(S.AvatarUsuarioStatus.CORRECTO, s.Espera<S.AvatarUsuarioStatus>(fin => Online.AvatarUsuario(id, "3|0|5|2|1|4|0", fin)));
@@ -122,6 +138,8 @@ public class OnlineTests
 		Assert.Equal(50, Core.esperandoMailParaMonedasRecompensa);
 		Assert.Equal((S.RedimirStatus.CORRECTO, 50), s.Espera<(S.RedimirStatus, int)>(fin => Online.Redimir(id, Core.esperandoMailParaMonedasCod, (r, premio) => fin((r, premio)))));
 		Assert.Equal(S.RedimirStatus.ERROR, s.Espera<(S.RedimirStatus, int)>(fin => Online.Redimir(id, Core.esperandoMailParaMonedasCod, (r, premio) => fin((r, premio)))).Item1);
+
+		Assert.Equal(S.RenombraUsuarioStatus.ERROR, s.Espera<S.RenombraUsuarioStatus>(fin => Online.RenombraUsuario(id, ocupado, fin)));
 
 		Assert.Equal(S.CambiaPasswordStatus.ERROR, s.Espera<S.CambiaPasswordStatus>(fin => Online.CambiaPassword(id, nueva, nueva, fin)));
 		Assert.Equal("La contraseña actual no es correcta", Online.CambiaPasswordMensaje);
@@ -165,6 +183,7 @@ public class OnlineTests
 		Assert.Equal(S.FinPartidaStatus.CORRECTO, FinPartida(id, partida, 3, logroDiario));
 		Assert.Equal(1, UsuarioLocal.Usuario.LogrosDiarios["cr"][logroDiario].estado);
 		Assert.Equal(S.FinPartidaStatus.ERROR, FinPartida(id, partida, 3));
+		Assert.Equal(new[] { S.FinPartidaStatus.TIMEOUT }, TrasElTiempoLimite<S.FinPartidaStatus>(fin => Online.FinPartida(id, partida, Carrera(3), fin)));
 
 		string codigo = UsuarioLocal.Usuario.LogrosDiarios["cr"][logroDiario].codigo;
 		Assert.Equal((S.RedimirStatus.CORRECTO, 250), s.Espera<(S.RedimirStatus, int)>(fin => Online.Redimir(id, codigo, (r, premio) => fin((r, premio)))));
@@ -203,6 +222,7 @@ public class OnlineTests
 		Datos(id);
 		Assert.Equal(0, UsuarioLocal.Usuario.Monedas);
 		Assert.Equal(new[] { cr2, 1, 1, 0, 0, 0 }, UsuarioLocal.Usuario.Desbloqueos("cr")["cr2"]);
+		Assert.Equal(new[] { S.MejoraStatus.TIMEOUT }, TrasElTiempoLimite<S.MejoraStatus>(fin => Online.Mejora(cr2, S.MejoraCual.VELOCIDAD, 50, fin)));
 	}
 
 	[Fact]
