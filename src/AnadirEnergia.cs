@@ -19,6 +19,8 @@ namespace CyvaRex.SportsParty {
 		private Action callbackOculta;
 		private Action<int> callbackBoton;
 		private Action callbackCerrar;
+		private Core.AccionCambioEnergia alCambiarEnergia;
+		private Core.AccionCambioPacks alCambiarPacks;
 
 		// COMPONENTES
 		private RectTransform rectTranform;
@@ -67,6 +69,11 @@ namespace CyvaRex.SportsParty {
 			ConfiguraAcciones();
 		}
 		
+		private void OnDestroy() {
+			Core.OnCambioEnergia -= alCambiarEnergia;
+			Core.OnCambioPacks -= alCambiarPacks;
+		}
+		
 		private void Update() {
 
 			// ESC PARA CERRAR
@@ -86,9 +93,9 @@ namespace CyvaRex.SportsParty {
 		#region MÉTODOS INTERNOS
 
 		private void ConfiguraAcciones() {
-			// Core events are subscribed here and never removed.
-			Core.OnCambioEnergia += () => { MueveEnergia(); }; 
-			Core.OnCambioPacks += () => { MuevePacks(); }; 
+			// Core events are subscribed here and removed in OnDestroy.
+			Core.OnCambioEnergia += alCambiarEnergia = () => { MueveEnergia(); }; 
+			Core.OnCambioPacks += alCambiarPacks = () => { MuevePacks(); }; 
 
 			botonPackPequeno.onClick.AddListener(() => {
 				// The pack buttons report 1 for the small pack and 5 for the large pack. The

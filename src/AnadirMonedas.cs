@@ -34,6 +34,7 @@ namespace CyvaRex.SportsParty {
 		private Action callbackCerrar;
 		private Action<Accion, int> callbackAccion;
 		private Action callbackBotonOcultado;
+		private Core.AccionCambioMonedas alCambiarMonedas;
 
 		// COMPONENTES
 		private RectTransform rectTransform;
@@ -95,6 +96,10 @@ namespace CyvaRex.SportsParty {
 			ConfiguraAcciones();
 		}
 		
+		private void OnDestroy () {
+			Core.OnCambioMonedas -= alCambiarMonedas;
+		}
+		
 		private void Update () {
 		
 			// ESC PARA CERRAR
@@ -118,8 +123,8 @@ namespace CyvaRex.SportsParty {
 			});
 			
 			// Every coin change animates the counter and plays a sound, whether the popup is
-			// visible or not.
-			Core.OnCambioMonedas += () => {
+			// visible or not, until the popup is destroyed.
+			Core.OnCambioMonedas += alCambiarMonedas = () => {
 				MueveMonedas(); 
 				SonidosMenu.Monedas();
 			};

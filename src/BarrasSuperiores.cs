@@ -31,6 +31,11 @@ namespace CyvaRex.SportsParty
 		// bocadillos
 		private Bocadillo bocadillo = null;
 
+		// manejadores de los eventos de Core, guardados para quitarlos en OnDestroy
+		private Core.AccionCambioMonedas alCambiarMonedas;
+		private Core.AccionCambioEnergia alCambiarEnergia;
+		private Core.AccionCambioPacks alCambiarPacks;
+
 		// estados
 		private bool animando = false;
 		private bool visible = false;
@@ -83,20 +88,27 @@ namespace CyvaRex.SportsParty
 			ConfiguraAcciones();
 		}
 
+		private void OnDestroy()
+		{
+			Core.OnCambioMonedas -= alCambiarMonedas;
+			Core.OnCambioEnergia -= alCambiarEnergia;
+			Core.OnCambioPacks -= alCambiarPacks;
+		}
+
 		private void ConfiguraAcciones()
 		{
-			// These handlers are added in Start and never removed, so each instance stays
-			// subscribed to the Core events.
-			Core.OnCambioMonedas += () =>
+			// These handlers are added in Start and removed in OnDestroy, so a destroyed instance
+			// no longer hears the Core events.
+			Core.OnCambioMonedas += alCambiarMonedas = () =>
 			{
 				MueveMonedas();
 				SonidosMenu.Monedas();
 			};
-			Core.OnCambioEnergia += () =>
+			Core.OnCambioEnergia += alCambiarEnergia = () =>
 			{
 				MueveEnergia();
 			};
-			Core.OnCambioPacks += () =>
+			Core.OnCambioPacks += alCambiarPacks = () =>
 			{
 				MuevePacks();
 			};

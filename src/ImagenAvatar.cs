@@ -30,11 +30,16 @@ namespace CyvaRex.SportsParty
             AplicaAvatar(UsuarioLocal.Usuario.CaracteristicasAvatar);
 		}		
 
+		void OnDestroy ()
+		{
+            UsuarioLocal.Usuario.OnCambioAvatar -= alCambiarAvatar;
+		}
+
 
 		void ConfiguraAcciones ()
 		{
-            // The handler is never removed, so it keeps firing after this object is destroyed.
-            UsuarioLocal.Usuario.OnCambioAvatar += () => AplicaAvatar(UsuarioLocal.Usuario.CaracteristicasAvatar);
+            // The handler is removed in OnDestroy, so it stops firing once this object is destroyed.
+            UsuarioLocal.Usuario.OnCambioAvatar += alCambiarAvatar = () => AplicaAvatar(UsuarioLocal.Usuario.CaracteristicasAvatar);
 		}
 
 
@@ -63,6 +68,7 @@ namespace CyvaRex.SportsParty
 		Image capaNariz;
 		Image capaGafas;
 		Image capaPelo;
+		UsuarioLocal.AccionCambioAvatar alCambiarAvatar;
 	
 	}
     

@@ -51,6 +51,11 @@ public class EnergiaYAjustesTests : IDisposable
 
 		O("espera 1", "pulsa " + M + "Anadir Energia/Boton Pack Grande");
 		Hasta("Texto Aviso Con Titulo: Ya tienes todos tus bloques de energia cargados");
+
+		UnityEngine.SceneManagement.SceneManager.UnloadScene("Menu");    // al cambiar de escena nadie destruido sigue oyendo
+		O("espera 0.1");
+		var oyentes = new Delegate[] { Core.OnCambioMonedas, Core.OnCambioEnergia, Core.OnCambioPacks, UsuarioLocal.Usuario.OnCambioAvatar };
+		Assert.DoesNotContain(oyentes.Where(d => d != null).SelectMany(d => d.GetInvocationList()), d => d.Target is UnityEngine.Object o && o == null);
 	}
 
 	[Fact]
