@@ -1749,9 +1749,9 @@ namespace CyvaRex.SportsParty
 																	Core.FinPartida(Core.JuegoActivo.resultadoPartida,
 																	                delegate(bool resultadoGuardado)
 																	                {
-																		// If saving fails, the wait spinner and animando are
-																		// left as they were, and the menu stays on the
-																		// result screen.
+																		// If saving fails, the wait spinner ends as failed and
+																		// the menu stays on the result screen, where
+																		// Continuar can be pressed again.
 																		if(resultadoGuardado)
 																		{
 																			Espera.CompletadoResultadoEspera = true;
@@ -1759,6 +1759,11 @@ namespace CyvaRex.SportsParty
 																			this.animando = false;
 
 																			this.PonModo(Modo.FICHA_JUEGO);
+																		}
+																		else
+																		{
+																			Espera.CompletadoResultadoEspera = false;
+																			this.animando = false;
 																		}
 																	});
 																}
@@ -1787,6 +1792,11 @@ namespace CyvaRex.SportsParty
 																	this.animando = false;
 
 																	this.PonModo(Modo.FICHA_JUEGO);
+																}
+																else
+																{
+																	Espera.CompletadoResultadoEspera = false;
+																	this.animando = false;
 																}
 															});
 														}
