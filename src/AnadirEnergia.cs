@@ -193,8 +193,8 @@ namespace CyvaRex.SportsParty {
 			visible = false;
 			callbackOculta = callback;
 			
-			// This hide tween has no "ignoretimescale", so it follows the game's time scale.
-			iTween.ValueTo(gameObject, iTween.Hash("from", 1f, "to", 0f, "time", Config.tiempoVentanaEmergenteOculta, "easetype", "easeOutCirc", "onupdate", "MueveUpdate", "oncomplete", "OcultaComplete"));
+			// Like the show tween, "ignoretimescale" lets the hide run while the time scale is zero.
+			iTween.ValueTo(gameObject, iTween.Hash("from", 1f, "to", 0f, "time", Config.tiempoVentanaEmergenteOculta, "ignoretimescale", true, "easetype", "easeOutCirc", "onupdate", "MueveUpdate", "oncomplete", "OcultaComplete"));
 		}
 		
 		public void OcultaComplete() {

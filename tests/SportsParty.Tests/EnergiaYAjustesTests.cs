@@ -51,6 +51,11 @@ public class EnergiaYAjustesTests : IDisposable
 
 		O("espera 1", "pulsa " + M + "Anadir Energia/Boton Pack Grande");
 		Hasta("Texto Aviso Con Titulo: Ya tienes todos tus bloques de energia cargados");
+		O("pulsa " + M + "Aviso", "espera 1");
+		Time.timeScale = 0;                                               // en pausa, el pop-up se cierra igual
+		O("pulsa " + M + "Anadir Energia/Boton Cerrar", "espera 1.5");
+		Assert.Equal(0f, Anfitrion.Busca(M + "Anadir Energia").transform.localScale.x);
+		Time.timeScale = 1;
 
 		UnityEngine.SceneManagement.SceneManager.UnloadScene("Menu");    // al cambiar de escena nadie destruido sigue oyendo
 		O("espera 0.1");
