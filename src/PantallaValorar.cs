@@ -166,7 +166,7 @@ namespace CyvaRex.SportsParty {
 				this.botonIzquierda.onClick.AddListener(() => { this.CambiaEstado(Estado.NO_GUSTA_INTRO); });
 
 				this.botonDerecha.onClick.RemoveAllListeners();
-				this.botonDerecha.onClick.AddListener(() => { if (this.callbackFinal != null) this.callbackFinal.Invoke(Resultado.SI_GUSTA); });
+				this.botonDerecha.onClick.AddListener(() => { if (this.callbackFinal != null && !this.animando) this.callbackFinal.Invoke(Resultado.SI_GUSTA); });
 
 				this.estado = Estado.PANTALLA_INICIAL;
 				this.animando = false;
@@ -189,7 +189,7 @@ namespace CyvaRex.SportsParty {
 				OcultaBotonIzquierda(() => {
 					this.botonIzquierdaTexto.text = "Ahora no";
 					this.botonIzquierda.onClick.RemoveAllListeners();
-					this.botonIzquierda.onClick.AddListener(() => { if (this.callbackFinal != null) this.callbackFinal.Invoke(Resultado.NO_GUSTA_NO_EXPLICACION); });					
+					this.botonIzquierda.onClick.AddListener(() => { if (this.callbackFinal != null && !this.animando) this.callbackFinal.Invoke(Resultado.NO_GUSTA_NO_EXPLICACION); });					
 					MuestraBotonIzquierda(null);
 				});
 				OcultaBotonDerecha(() => {
@@ -216,7 +216,7 @@ namespace CyvaRex.SportsParty {
 				OcultaBotonIzquierda(() => {
 					this.botonIzquierdaTexto.text = "Cancelar";
 					this.botonIzquierda.onClick.RemoveAllListeners();
-					this.botonIzquierda.onClick.AddListener(() => { if (this.callbackFinal != null) this.callbackFinal.Invoke(Resultado.NO_GUSTA_CANCELAR); });
+					this.botonIzquierda.onClick.AddListener(() => { if (this.callbackFinal != null && !this.animando) this.callbackFinal.Invoke(Resultado.NO_GUSTA_CANCELAR); });
 					MuestraBotonIzquierda(null);
 				});
 				OcultaBotonDerecha(() => {
@@ -252,7 +252,7 @@ namespace CyvaRex.SportsParty {
 				OcultaBotonDerecha(() => {
 					this.botonDerechaTexto.text = "Continuar";
 					this.botonDerecha.onClick.RemoveAllListeners();
-					this.botonDerecha.onClick.AddListener(() => { if (this.callbackFinal != null) this.callbackFinal.Invoke(Resultado.ENVIADO); });
+					this.botonDerecha.onClick.AddListener(() => { if (this.callbackFinal != null && !this.animando) this.callbackFinal.Invoke(Resultado.ENVIADO); });
 					MuestraBotonDerecha(() => {						
 						this.estado = Estado.NO_GUSTA_FINAL;
 
@@ -326,6 +326,11 @@ namespace CyvaRex.SportsParty {
 			this.cuadroValorar.gameObject.SetActive(false);
 
 			this.animando = false;
+
+			// Back to the first screen, so the next Muestra opens on it with its own texts and
+			// listeners.
+			this.estado = Estado.OCULTO;
+			CambiaEstado(Estado.PANTALLA_INICIAL);
 
 			if (this.callbackOculta != null) {
 				this.callbackOculta.Invoke();

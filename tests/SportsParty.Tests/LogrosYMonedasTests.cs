@@ -108,6 +108,12 @@ public class LogrosYMonedasTests : IDisposable
 		Hasta(V + "Texto Principal: ¿Te gusta CyvaRex Sports Party?");
 		O("espera 1", "pulsa " + V + "Boton Izquierdo");
 		Hasta(V + "Boton Izquierdo/Texto: Ahora no");
+		O("espera 1", "pulsa " + V + "Boton Izquierdo");                  // "Ahora no" la cierra; al volver, empieza de nuevo
+		Hasta(() => !P().Contains("Pantalla Valorar/"));
+		O("espera 1", "pulsa " + Popup + "Zona Valorar/Boton Valorar", "espera 1");
+		Assert.Contains(V + "Texto Principal: ¿Te gusta CyvaRex Sports Party?", P());
+		O("pulsa " + V + "Boton Izquierdo");
+		Hasta(V + "Boton Izquierdo/Texto: Ahora no");
 		O("espera 1", "pulsa " + V + "Boton Derecho");
 		Hasta(V + "Boton Derecho/Texto: Enviar");
 		O("espera 1", "escribe " + V + "Texto Opinion Input/Texto Más pistas de nieve", "pulsa " + V + "Boton Derecho");
