@@ -140,6 +140,11 @@ namespace CyvaRex.SportsParty
 			// the resize.
 			panelContenedor.gameObject.SetActive(false);
 			panelContenedor.gameObject.SetActive(true);
+
+			// Taken before it runs, so Desplegado, which also ends here, does not run it again.
+			Action callback = callbackMuestra;
+			callbackMuestra = null;
+			if (callback != null) callback();
 		}
 			
 		//---
@@ -190,6 +195,10 @@ namespace CyvaRex.SportsParty
 
 			panelContenedor.gameObject.SetActive(false);
 			panelContenedor.gameObject.SetActive(true);
+
+			Action callback = callbackOculta;
+			callbackOculta = null;
+			if (callback != null) callback();
 		}
 
 		//---
