@@ -153,6 +153,8 @@ namespace CyvaRex.SportsParty
             {
                 animando = true;
                 visible = false;
+                // Ends the dots of TextoEspera, also when hidden without Completa.
+                cargando = false;
 
                 // A null callback keeps any callback stored earlier through OnOculta.
                 if (callback != null)
@@ -181,10 +183,11 @@ namespace CyvaRex.SportsParty
 
             if (callbackOculta != null)
             {
-                callbackOculta();
-                // Cleared after the call, so a callback that stores a new one through OnOculta has
-                // it wiped.
+                System.Action callback = callbackOculta;
+                // Cleared before the call, so a callback that stores a new one through OnOculta
+                // keeps it.
                 callbackOculta = null;
+                callback();
             }
 
         }

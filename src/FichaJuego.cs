@@ -426,12 +426,12 @@ namespace CyvaRex.SportsParty
 		}
 
 		/// <summary>
-		/// This tween has no ignoretimescale, unlike the others, so it follows Time.timeScale.
+		/// Like the others, this tween has ignoretimescale, so it also runs while Time.timeScale is 0.
 		/// </summary>
 		private void OcultaBotonJugar()
 		{
 			rectTransformBotonJugar.localScale = new Vector3(1, 1, 1);
-			iTween.ValueTo(gameObject, iTween.Hash("from", 1f, "to", 0f, "time", 0.3f, "easetype", iTween.EaseType.easeOutCirc, "onupdate", "OcultaBotonJugarUpdate", "oncomplete", "OcultaBotonJugarComplete"));
+			iTween.ValueTo(gameObject, iTween.Hash("from", 1f, "to", 0f, "time", 0.3f, "ignoretimescale", true, "easetype", iTween.EaseType.easeOutCirc, "onupdate", "OcultaBotonJugarUpdate", "oncomplete", "OcultaBotonJugarComplete"));
 		}
 
 		private void OcultaBotonJugarUpdate(float paso)

@@ -97,6 +97,8 @@ namespace CyvaRex.SportsParty
 
 					i++;
 				}
+				// Las fichas que no se llenan se ocultan.
+				for(; i < fichasLogro.Length; i++) fichasLogro[i].gameObject.SetActive(false);
 			}
 			else
 			{

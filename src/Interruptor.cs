@@ -33,7 +33,7 @@ namespace CyvaRex.SportsParty
 		void Awake()
 		{
 			this.imagenBoton = this.GetComponent<Image>();
-			this.estado = this.estadoInicial;
+			this.Estado = this.estadoInicial;
 			this.activo = true;
 		}
 

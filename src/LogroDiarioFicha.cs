@@ -163,6 +163,7 @@ namespace CyvaRex.SportsParty
             // The tick starts at scale 0 so the bounce ease grows it from nothing.
             if (!animando && Logrado && !Cobrado)
             {
+                animando = true;
                 marcaCompletado.transform.localScale = new Vector3(0f, 0f, 1f);
                 marcaCompletado.SetActive(true);
                 iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 1f, "time", 1f, "ignoretimescale", true, "easetype", iTween.EaseType.easeOutBounce, "onupdate", "MuestraTickUpdate", "oncomplete", "MuestraTickComplete"));

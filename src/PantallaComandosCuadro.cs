@@ -61,8 +61,8 @@ namespace CyvaRex.SportsParty
 
         public void Anima()
         {
-            // Calling this while an animation is already running starts a second loop; Para only
-            // stops the latest one.
+            // A loop already running is stopped first, so only one advances the frames.
+            this.Para();
             this.animacion = this.StartCoroutine(this.AnimaRoutine());
         }
 
