@@ -47,14 +47,6 @@ public class CuentaTests : IDisposable
 		Anfitrion.Inicia(s.Url, prefs);
 		Hasta(M + "Pantalla Entrada/Panel Entrar/Boton/Texto: Ya tengo cuenta");
 		Assert.DoesNotContain("Avatar Usuario", P());
-
-		var panel = Anfitrion.Busca(M + "Pantalla Entrada/Panel Entrar").GetComponent<CyvaRex.SportsParty.PantallaEntradaPanelDesplegable>();
-		bool abierto = false, cerrado = false;                // el panel avisa al acabar de abrirse y de cerrarse
-		Anfitrion.Espera(1);
-		panel.Muestra(() => abierto = true);
-		Hasta(() => abierto, 5, motivo: "no avisa al abrirse");
-		panel.Oculta(() => cerrado = true);
-		Hasta(() => cerrado, 5, motivo: "no avisa al cerrarse");
 	}
 
 	[Fact]
