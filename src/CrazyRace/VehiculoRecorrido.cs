@@ -11,7 +11,7 @@ namespace CyvaRex.SportsParty.CrazyRace{
 		const float respawnTime = 0.05f;
 
 		VehiculoFisicas vehiculoFisicas;
-		[SerializeField]
+		[field: SerializeField]
 		public VehiculoRenderers VehiculoRenderers {get; set;}
 		Pista pista;
 		[SerializeField]int indicePuntoActual;
@@ -111,7 +111,7 @@ namespace CyvaRex.SportsParty.CrazyRace{
 			set {indicePuntoActual = value;}
 		}
 
-		[SerializeField]
+		[field: SerializeField]
 		public PuntoRecorrido SiguientePuntoRecorrido {get; set;}
 
 		IEnumerator ControlarReaparecer(){

@@ -256,6 +256,7 @@ namespace UnityEngine
 
 	// ---------------- inspector attributes ----------------
 
+	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 	public sealed class HideInInspector : Attribute { }
 	public sealed class ExecuteInEditMode : Attribute { }
