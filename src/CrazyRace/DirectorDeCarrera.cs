@@ -488,9 +488,8 @@ namespace CyvaRex.SportsParty.CrazyRace
             switch (TipoDeCarreraActual)
             {
                 case TipoDeCarrera.Normal:
-                    // This slot index assumes that the track grid has at least six points. It is
-                    // only valid if the array holds player plus rivals up to index 5, because the
-                    // loop below skips this index.
+                    // This slot index assumes that the track grid has at least six points; with
+                    // fewer rivals the points between them and the player stay empty.
                     posicionJugador = 5; //La última del grid
                     break;
                 case TipoDeCarrera.Slalom:
@@ -508,9 +507,9 @@ namespace CyvaRex.SportsParty.CrazyRace
             cochesEnParrilla[0].parrilla = parrilla[posicionJugador];
 
             int rivalIA = 1;
-            // Rivals fill the grid points in order, skipping the player's point. So rival k maps
-            // to iA[k-1] and to the k-th free point.
-            for (int i = 0; i < cochesEnParrilla.Length; i++)
+            // Rivals fill the grid points in order, skipping the player's point, until every
+            // slot is filled. So rival k maps to iA[k-1] and to the k-th free point.
+            for (int i = 0; rivalIA < cochesEnParrilla.Length; i++)
             {
                 if (i != posicionJugador)
                 {

@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using CyvaRex.SportsParty;
 using CyvaRex.SportsParty.CrazyRace;
@@ -75,6 +76,16 @@ public class CarreraTests : IDisposable
 		Hasta("MarcadoresInGame/Barra Monedas/Texto Monedas: 0");
 		Assert.Contains("Carrera/Interfaz/Posicion: 6", P());   // sale el último de la parrilla
 		Assert.True(DirectorDeCarrera.Instance.corriendo);
+
+		// Con tres rivales (numeroIAs, que el inspector deja cambiar) también hay carrera, y el jugador sale el último.
+		O("tecla Escape");
+		Hasta(() => P().Contains("Ficha Juego/") && GameObject.Find("Carrera") == null, 10, "pulsa " + M + "Ajustes/Cuadro Opciones/Boton Volver");
+		var construye = typeof(Anfitrion).Assembly.GetType("EscenaCarrera").GetMethod("Construye", BindingFlags.NonPublic | BindingFlags.Static);
+		Motor.RegistraEscena("CrazyRace", () => { construye.Invoke(null, null); UnityEngine.Object.FindObjectOfType<DirectorDeCarrera>().numeroIAs = 3; });
+		Juega(Modo.CR_LLEGAR_A_META);
+		Assert.NotNull(Anfitrion.Busca("Carrera/IA(Clone)[2]"));
+		Assert.Null(Anfitrion.Busca("Carrera/IA(Clone)[3]"));
+		Assert.Contains("Carrera/Interfaz/Posicion: 4", P());
 	}
 
 	[Fact]
