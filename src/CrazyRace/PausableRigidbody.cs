@@ -32,11 +32,11 @@ namespace CyvaRex.SportsParty.CrazyRace {
             } else {
                 Rigidbody rb = GetComponent<Rigidbody>();
 
+                // Un cuerpo cinemático ignora las velocidades: se le quita antes de devolvérselas.
+                rb.isKinematic = false;
                 rb.WakeUp();
                 rb.velocity = velocidadLineal;
                 rb.angularVelocity = velocidadAngular;
-
-                rb.isKinematic = false;
             }
         }
     }

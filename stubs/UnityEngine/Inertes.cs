@@ -76,8 +76,10 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
+		// As in the engine, a kinematic body ignores velocities set on it, and a body put to sleep stops.
+		Vector3 v, av;
+		public Vector3 velocity { get => v; set { if (!isKinematic) v = value; } }
+		public Vector3 angularVelocity { get => av; set { if (!isKinematic) av = value; } }
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public bool isKinematic { get; set; }
 		public float drag { get; set; }
@@ -85,7 +87,7 @@ namespace UnityEngine
 		public void AddForce(Vector3 force) { }
 		public void AddTorque(Vector3 torque) { }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { }
-		public void Sleep() { }
+		public void Sleep() { v = av = Vector3.zero; }
 		public void WakeUp() { }
 	}
 

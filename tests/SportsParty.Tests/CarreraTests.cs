@@ -174,6 +174,8 @@ public class CarreraTests : IDisposable
 	{
 		ALaFicha();
 		Juega(Modo.CR_OBSTACULOS_CONTRARELOJ);
+		var cuerpo = DirectorDeCarrera.Instance.JugadorFisica.Rigidbody;
+		cuerpo.velocity = new Vector3(0, 0, 2);
 		O("tecla Escape");
 		Hasta(() => Time.timeScale == 0f, 5);
 		string reloj = P().Split('\n').First(l => l.Contains("Texto Reloj"));
@@ -182,6 +184,7 @@ public class CarreraTests : IDisposable
 		Hasta(() => Time.timeScale == 1f, 10, "pulsa " + M + "Ajustes/Cuadro Opciones/Boton Aceptar");
 		Anfitrion.Espera(1.5);
 		Assert.DoesNotContain(reloj, P());
+		Assert.Equal(new Vector3(0, 0, 2), cuerpo.velocity);               // sigue como iba
 	}
 
 	[Fact]
