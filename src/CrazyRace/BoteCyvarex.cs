@@ -39,7 +39,10 @@ namespace CyvaRex.SportsParty.CrazyRace {
                         Time.timeScale = 1;
                     });
                 }
-				Destroy(gameObject);
+				// The pickup sound plays on this object, so it is hidden now and destroyed once
+				// the sound has ended.
+				foreach (Renderer r in GetComponentsInChildren<Renderer>()) r.enabled = false;
+				Destroy(gameObject, Preferencias.Sonidos ? cogidoAudio.clip.length : 0f);
 			}
 		}
 	}

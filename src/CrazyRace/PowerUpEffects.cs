@@ -30,6 +30,10 @@ namespace CyvaRex.SportsParty.CrazyRace
         private float FOVOriginal;
         [SerializeField, Range(0f, 10f), Tooltip("Cuanto durara el efecto")]
         private float duracionTurbo;
+        /// <summary>
+        /// Turbos still running; only the last one to end resets the turbo and the zoom.
+        /// </summary>
+        private int turbosActivos;
 
         [SerializeField, Range(1f, 10f), Tooltip("Por cuanto se multiplica el peso del coche del jugador")]
         private float multiplicadorPesoGranito;
@@ -53,7 +57,7 @@ namespace CyvaRex.SportsParty.CrazyRace
         }
 
         /// <summary>
-        /// Bombs left in the current bomb pickup; reset only in Start.
+        /// Bombs left in the current bomb pickup; reset in Start and when its last bomb is thrown.
         /// </summary>
         public float numBombasActual { get; set; }
         
@@ -92,6 +96,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                     break;
                 case PowerUpType.Turbo:
                     DirectorDeCarrera.Instance.JugadorFisica.turbo = multiplicadorTurbo;
+                    turbosActivos++;
                     StartCoroutine(LerpFOV(DirectorDeCarrera.Instance.Camara.Camera, FOVOriginal, FOVOriginal + FOVExtra));
                     length = duracionTurbo;
                     DirectorDeCarrera.Instance.PowerupsNoGastados -= 1;
@@ -135,7 +140,9 @@ namespace CyvaRex.SportsParty.CrazyRace
                     
                     if (numBombasActual <= 0f)
                     {
-                        // Cleared with length 0, which only empties the interface slot.
+                        // Cleared with length 0, which only empties the interface slot; the next
+                        // bomb pickup starts full again.
+                        numBombasActual = numBombas;
                         StartCoroutine(TurnOffPowerUp(powerUpType, length));
                     }
                     
@@ -167,6 +174,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                     Time.timeScale = 1f;
                     break;
                 case PowerUpType.Turbo:
+                    if (--turbosActivos > 0) break;
                     DirectorDeCarrera.Instance.JugadorFisica.turbo = 1f;
                     StartCoroutine(LerpFOV(DirectorDeCarrera.Instance.Camara.Camera, FOVOriginal + FOVExtra, FOVOriginal));
                     break;

@@ -235,7 +235,7 @@ namespace CyvaRex.SportsParty.CrazyRace{
 			Rigidbody.AddForce((gravedadExtra + transform.forward * direccion.x * fuerzaAvance * miFriccion * (rebufo ? coeficienteRebufo : 1) * turbo)/ Rigidbody.mass / Time.fixedDeltaTime);
 			Rigidbody.AddTorque(transform.up * direccion.y * anguloDeGiro * factorRotacion / Time.fixedDeltaTime);
 			// Cap scales with turbo and slipstream, e.g. cap 11, turbo 1.5 gives 16.5.
-			if(rigidbody.velocity.sqrMagnitude > capVelocidad * capVelocidad * turbo * (rebufo ? coeficienteRebufo : 1)){
+			if(rigidbody.velocity.sqrMagnitude > capVelocidad * capVelocidad * turbo * turbo * (rebufo ? coeficienteRebufo * coeficienteRebufo : 1)){
 				rigidbody.velocity = rigidbody.velocity.normalized * capVelocidad * turbo* (rebufo ? coeficienteRebufo : 1);
 			}
 		}

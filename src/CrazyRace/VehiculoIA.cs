@@ -46,7 +46,6 @@ namespace CyvaRex.SportsParty.CrazyRace{
 
 				Vector2 actualizacion = new Vector2(1f, anguloDestino);
 				vehiculoFisicas.ActualizarFisicas(actualizacion, derrape);
-				vehiculosCercanos = null;
 			}
 				// Runs even when the AI is off; it uses the list from the last distance check.
 				CalcularRebufo();

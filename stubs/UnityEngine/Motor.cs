@@ -76,6 +76,8 @@ namespace UnityEngine
 			GUI.BotonPulsado = null;   // a press on a button no OnGUI drew this frame is lost, as in Unity
 			Corrutinas(Fase.Final);
 
+			foreach (var d in diferidos.ToArray())
+				if (Time.time >= d.Item2) { diferidos.Remove(d); Destruye(d.Item1); }
 			while (porDestruir.Count > 0)
 			{
 				var o = porDestruir[0];
@@ -91,7 +93,7 @@ namespace UnityEngine
 			foreach (var g in vivos) Marca(g);
 			foreach (var o in recursos.Values) if (o is GameObject g) Marca(g); else if (o != null) o.destruido = true;
 			foreach (var c in corrutinas) c.terminada = true;
-			vivos.Clear(); activos.Clear(); corrutinas.Clear(); porDestruir.Clear();
+			vivos.Clear(); activos.Clear(); corrutinas.Clear(); porDestruir.Clear(); diferidos.Clear();
 			constructores.Clear(); recursos.Clear(); escenas.Clear(); pendientes.Clear();
 			enConstruccion = null; nacidos = null; nacidosSet = null;
 			Input.Reinicia();
@@ -105,6 +107,7 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> activos = new List<MonoBehaviour>();     // OnEnable'd and not OnDisable'd
 		static readonly List<Coroutine> corrutinas = new List<Coroutine>();
 		static readonly List<Object> porDestruir = new List<Object>();
+		static readonly List<(Object, float)> diferidos = new List<(Object, float)>();      // Destroy(obj, t): the game time it goes
 		static readonly Dictionary<string, Action> constructores = new Dictionary<string, Action>();
 		static readonly Dictionary<string, Object> recursos = new Dictionary<string, Object>();
 		static readonly List<string> escenas = new List<string>();                   // loaded, in order
@@ -381,6 +384,8 @@ namespace UnityEngine
 		}
 
 		// ---------------- destruction ----------------
+
+		internal static void Destruye(Object o, float hora) => diferidos.Add((o, hora));
 
 		internal static void Destruye(Object o)
 		{

@@ -23,6 +23,8 @@ namespace UnityEngine
 
 		// Destruction happens at the end of the current frame.
 		public static void Destroy(Object obj) => Motor.Destruye(obj);
+		// Or once t seconds of game time have passed.
+		public static void Destroy(Object obj, float t) => Motor.Destruye(obj, Time.time + t);
 
 		public static Object Instantiate(Object original) => Motor.Clona(original);
 		public static T Instantiate<T>(T original) where T : Object => (T)Motor.Clona(original);

@@ -150,14 +150,34 @@ public class CarreraTests : IDisposable
 		ALaFicha();
 		Juega(Modo.CR_LLEGAR_A_META);
 		var d = DirectorDeCarrera.Instance;
+		var comun = Anfitrion.Busca("Carrera/Pista/Comun").transform;
+		foreach (var n in new[] { "Turbo", "Bomba" })                  // un segundo turbo y una segunda bomba
+		{
+			var otro = UnityEngine.Object.Instantiate(comun.Find(n).gameObject);
+			otro.name = n + " 2";
+			otro.transform.SetParent(comun);
+		}
 		Toca(Jugador, "Comun/Moneda 1/Moneda");
 		Toca(Jugador, "Comun/Bote");
+		Assert.NotNull(Anfitrion.Busca("Carrera/Pista/Comun/Bote"));    // su sonido suena en él hasta acabar
 		Assert.Contains("Barra Monedas/Texto Monedas: 1", P());
 		Assert.Contains("Packs Recogidos/Pack 1 Carga/Contador Fondo/Texto: 1", P());
+		Hasta(() => Anfitrion.Busca("Carrera/Pista/Comun/Bote") == null, 5);
 		Toca(Jugador, "Comun/Turbo");
 		Assert.Equal(1, d.PowerupsNoGastados);
 		O("tecla Space");
+		float inicioTurbo = Time.time;
 		Assert.Equal(1.5f, d.JugadorFisica.turbo);
+		var cuerpo = d.JugadorFisica.Rigidbody;
+		float rapido = d.JugadorFisica.capVelocidad * 1.3f;               // bajo el tope del turbo (x1.5)
+		cuerpo.velocity = new Vector3(0, 0, rapido);
+		Anfitrion.Espera(0.2);
+		Assert.Equal(rapido, cuerpo.velocity.z, 3);
+		Anfitrion.Espera(1);
+		Toca(Jugador, "Comun/Turbo 2");
+		O("tecla Space");
+		Hasta(() => Time.time > inicioTurbo + 3.3f, 5);
+		Assert.Equal(1.5f, d.JugadorFisica.turbo);                         // el primero acaba: sigue el segundo
 		Toca(Jugador, "Comun/Granito");
 		float masa = d.JugadorFisica.Rigidbody.mass;
 		O("pulsa Carrera/Interfaz/PowerUp");                        // el botón en pantalla
@@ -166,7 +186,16 @@ public class CarreraTests : IDisposable
 		O("tecla Space", "toca Carrera/Bomba(Clone) Carrera/IA(Clone)[0]");
 		Assert.Equal(0, d.PowerupsNoGastados);
 		Hasta(() => Anfitrion.Busca("Carrera/Bomba(Clone)") == null, 5);   // explota y desaparece
+		Toca(Jugador, "Comun/Bomba 2");
+		Assert.Equal(1, d.PowerupsNoGastados);
+		O("tecla Space");
+		Assert.Equal(0, d.PowerupsNoGastados);
+		Assert.NotNull(Anfitrion.Busca("Carrera/Bomba(Clone)"));
 		Hasta(() => d.JugadorFisica.turbo == 1f, 5);                     // el turbo dura 3 s
+		var ia = Anfitrion.Busca("Carrera/IA(Clone)[0]");                // justo detrás de un rival: su rebufo
+		ia.GetComponent<VehiculoIA>().distanciaAdelantamiento = 2;
+		d.JugadorFisica.transform.position = ia.transform.position - ia.transform.forward;
+		Hasta(() => d.JugadorFisica.Rebufo, 2);
 	}
 
 	[Fact]
