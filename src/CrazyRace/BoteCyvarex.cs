@@ -30,13 +30,14 @@ namespace CyvaRex.SportsParty.CrazyRace {
 				}
                 if (!AvisosUsuario.AvisoBoteCyvaRex)
                 {
-                    // Pauses the game for a first-time notice. The popup callback resumes play and
-                    // records that the notice was shown.
+                    // Pauses the game for a first-time notice. The popup callback resumes play at
+                    // its former speed and records that the notice was shown.
+                    float escala = Time.timeScale;
                     Time.timeScale = 0;
                     InstruccionesHelper.MuestraPopUp(InstruccionesHelper.Tipo.BOTE, () =>
                     {
                         AvisosUsuario.AvisoBoteCyvaRex = true;
-                        Time.timeScale = 1;
+                        Time.timeScale = escala;
                     });
                 }
 				// The pickup sound plays on this object, so it is hidden now and destroyed once

@@ -393,10 +393,9 @@ namespace CyvaRex.SportsParty.CrazyRace
                 //Desordenamos los Cochespara que no salgan siempre en el mismo orden y generamos el coche en cuestión
                 for (int i = 0; i < numeroIAs; i++)
                 {
-                    // Random.Range with ints leaves out its upper bound, so only indices 0 to
-                    // numeroIAs-2 are drawn. With 5 rivals, the fifth slot can be swapped away but
-                    // is never picked as a source.
-                    int numeroRandom = UnityEngine.Random.Range(0, numeroIAs - 1);
+                    // Random.Range with ints leaves out its upper bound, so slot i takes any
+                    // candidate from i to the last one still unpicked.
+                    int numeroRandom = UnityEngine.Random.Range(i, coches.Count);
                     if (numeroRandom != i)
                     {
                         Coche.IdCoches interc = coches[numeroRandom];
@@ -794,9 +793,9 @@ namespace CyvaRex.SportsParty.CrazyRace
                             };
                     }
 
-                    // Core.JuegoActivo is used here without a null check, so in editor runs this
-                    // path needs an active central game.
-                    Core.JuegoActivo.resultadoPartida = victoria;
+                    // In editor runs there is no central game, so the result is not stored.
+                    if (Core.JuegoActivo != null)
+                        Core.JuegoActivo.resultadoPartida = victoria;
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace CyvaRex.SportsParty.CrazyRace
             if (objetoASeguir != null && !pausado)
             {
                 // The factors are fractions per physics step: 1 snaps at once, 0 never moves.
-                transform.position = Vector3.Slerp(transform.position, objetoASeguir.position, factorPosicion);
+                transform.position = Vector3.Lerp(transform.position, objetoASeguir.position, factorPosicion);
                 transform.rotation = Quaternion.Slerp(transform.rotation, objetoASeguir.rotation, factorRotacion);
             }
         }

@@ -63,11 +63,13 @@ namespace CyvaRex.SportsParty.CrazyRace
 				DirectorDeCarrera.Instance.PowerupsNoGastados++;
 				
 				if (muestraAviso){
-					// The game is paused while the hint is shown. Destruction waits in real time,
-					// so it still runs during the pause.
+					// The game is paused while the hint is shown, and goes on at its former speed
+					// (a slow motion stays). Destruction waits in real time, so it still runs
+					// during the pause.
+					float escala = Time.timeScale;
 					Time.timeScale=0;
 					InstruccionesHelper.MuestraPopUp(aviso, () => {
-						Time.timeScale=1;
+						Time.timeScale=escala;
 						if (!AvisosUsuario.AvisoPowerUpEspacio){
 							AvisosUsuario.AvisoPowerUpEspacio=true;
 							StartCoroutine(AvisoEspacio());
@@ -87,9 +89,10 @@ namespace CyvaRex.SportsParty.CrazyRace
         /// </summary>
         private System.Collections.IEnumerator AvisoEspacio(){
 			yield return Core.WaitForSecondsReales(0.25f);
+			float escala = Time.timeScale;
 			Time.timeScale=0;
 			InstruccionesHelper.MuestraPopUp(InstruccionesHelper.Tipo.POWER_UP_ESPACIO, () => {
-				Time.timeScale=1;
+				Time.timeScale=escala;
 				StartCoroutine(Destruye());
 			});
         }

@@ -59,6 +59,7 @@ namespace CyvaRex.SportsParty.CrazyRace {
 		
 		private void MuestraInstancia(System.Action callback){
 			callbackFinal = callback;
+			Resetea();
 			bloqueMovil.Muestra(()=>{
 				StartCoroutine(SecuenciaSemaforo());
 			});

@@ -32,7 +32,7 @@ namespace CyvaRex
 			/// <param name="idJuego">El ID del juego.</param>
 			public static int[] CalculaPuntos(ResultadoPartida resultado, string idJuego)
 			{
-				if (idJuego.Equals( idJuego ))
+				if (idJuego.Equals( "cr" ))
 				{
 					// Rellenar con la función del juego actual
 					int[] puntos = new int[6];
