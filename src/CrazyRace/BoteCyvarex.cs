@@ -30,16 +30,20 @@ namespace CyvaRex.SportsParty.CrazyRace {
 				}
                 if (!AvisosUsuario.AvisoBoteCyvaRex)
                 {
-                    // Pauses the game for a first-time notice. The popup callback resumes play and
-                    // records that the notice was shown.
+                    // Pauses the game for a first-time notice. The popup callback resumes play at
+                    // its former speed and records that the notice was shown.
+                    float escala = Time.timeScale;
                     Time.timeScale = 0;
                     InstruccionesHelper.MuestraPopUp(InstruccionesHelper.Tipo.BOTE, () =>
                     {
                         AvisosUsuario.AvisoBoteCyvaRex = true;
-                        Time.timeScale = 1;
+                        Time.timeScale = escala;
                     });
                 }
-				Destroy(gameObject);
+				// The pickup sound plays on this object, so it is hidden now and destroyed once
+				// the sound has ended.
+				foreach (Renderer r in GetComponentsInChildren<Renderer>()) r.enabled = false;
+				Destroy(gameObject, Preferencias.Sonidos ? cogidoAudio.clip.length : 0f);
 			}
 		}
 	}

@@ -393,10 +393,9 @@ namespace CyvaRex.SportsParty.CrazyRace
                 //Desordenamos los Cochespara que no salgan siempre en el mismo orden y generamos el coche en cuestión
                 for (int i = 0; i < numeroIAs; i++)
                 {
-                    // Random.Range with ints leaves out its upper bound, so only indices 0 to
-                    // numeroIAs-2 are drawn. With 5 rivals, the fifth slot can be swapped away but
-                    // is never picked as a source.
-                    int numeroRandom = UnityEngine.Random.Range(0, numeroIAs - 1);
+                    // Random.Range with ints leaves out its upper bound, so slot i takes any
+                    // candidate from i to the last one still unpicked.
+                    int numeroRandom = UnityEngine.Random.Range(i, coches.Count);
                     if (numeroRandom != i)
                     {
                         Coche.IdCoches interc = coches[numeroRandom];
@@ -488,9 +487,8 @@ namespace CyvaRex.SportsParty.CrazyRace
             switch (TipoDeCarreraActual)
             {
                 case TipoDeCarrera.Normal:
-                    // This slot index assumes that the track grid has at least six points. It is
-                    // only valid if the array holds player plus rivals up to index 5, because the
-                    // loop below skips this index.
+                    // This slot index assumes that the track grid has at least six points; with
+                    // fewer rivals the points between them and the player stay empty.
                     posicionJugador = 5; //La última del grid
                     break;
                 case TipoDeCarrera.Slalom:
@@ -508,9 +506,9 @@ namespace CyvaRex.SportsParty.CrazyRace
             cochesEnParrilla[0].parrilla = parrilla[posicionJugador];
 
             int rivalIA = 1;
-            // Rivals fill the grid points in order, skipping the player's point. So rival k maps
-            // to iA[k-1] and to the k-th free point.
-            for (int i = 0; i < cochesEnParrilla.Length; i++)
+            // Rivals fill the grid points in order, skipping the player's point, until every
+            // slot is filled. So rival k maps to iA[k-1] and to the k-th free point.
+            for (int i = 0; rivalIA < cochesEnParrilla.Length; i++)
             {
                 if (i != posicionJugador)
                 {
@@ -795,9 +793,9 @@ namespace CyvaRex.SportsParty.CrazyRace
                             };
                     }
 
-                    // Core.JuegoActivo is used here without a null check, so in editor runs this
-                    // path needs an active central game.
-                    Core.JuegoActivo.resultadoPartida = victoria;
+                    // In editor runs there is no central game, so the result is not stored.
+                    if (Core.JuegoActivo != null)
+                        Core.JuegoActivo.resultadoPartida = victoria;
                 }
             }
         }

@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using CyvaRex.SportsParty;
 using CyvaRex.SportsParty.CrazyRace;
@@ -75,6 +76,16 @@ public class CarreraTests : IDisposable
 		Hasta("MarcadoresInGame/Barra Monedas/Texto Monedas: 0");
 		Assert.Contains("Carrera/Interfaz/Posicion: 6", P());   // sale el último de la parrilla
 		Assert.True(DirectorDeCarrera.Instance.corriendo);
+
+		// Con tres rivales (numeroIAs, que el inspector deja cambiar) también hay carrera, y el jugador sale el último.
+		O("tecla Escape");
+		Hasta(() => P().Contains("Ficha Juego/") && GameObject.Find("Carrera") == null, 10, "pulsa " + M + "Ajustes/Cuadro Opciones/Boton Volver");
+		var construye = typeof(Anfitrion).Assembly.GetType("EscenaCarrera").GetMethod("Construye", BindingFlags.NonPublic | BindingFlags.Static);
+		Motor.RegistraEscena("CrazyRace", () => { construye.Invoke(null, null); UnityEngine.Object.FindObjectOfType<DirectorDeCarrera>().numeroIAs = 3; });
+		Juega(Modo.CR_LLEGAR_A_META);
+		Assert.NotNull(Anfitrion.Busca("Carrera/IA(Clone)[2]"));
+		Assert.Null(Anfitrion.Busca("Carrera/IA(Clone)[3]"));
+		Assert.Contains("Carrera/Interfaz/Posicion: 4", P());
 	}
 
 	[Fact]
@@ -139,14 +150,34 @@ public class CarreraTests : IDisposable
 		ALaFicha();
 		Juega(Modo.CR_LLEGAR_A_META);
 		var d = DirectorDeCarrera.Instance;
+		var comun = Anfitrion.Busca("Carrera/Pista/Comun").transform;
+		foreach (var n in new[] { "Turbo", "Bomba" })                  // un segundo turbo y una segunda bomba
+		{
+			var otro = UnityEngine.Object.Instantiate(comun.Find(n).gameObject);
+			otro.name = n + " 2";
+			otro.transform.SetParent(comun);
+		}
 		Toca(Jugador, "Comun/Moneda 1/Moneda");
 		Toca(Jugador, "Comun/Bote");
+		Assert.NotNull(Anfitrion.Busca("Carrera/Pista/Comun/Bote"));    // su sonido suena en él hasta acabar
 		Assert.Contains("Barra Monedas/Texto Monedas: 1", P());
 		Assert.Contains("Packs Recogidos/Pack 1 Carga/Contador Fondo/Texto: 1", P());
+		Hasta(() => Anfitrion.Busca("Carrera/Pista/Comun/Bote") == null, 5);
 		Toca(Jugador, "Comun/Turbo");
 		Assert.Equal(1, d.PowerupsNoGastados);
 		O("tecla Space");
+		float inicioTurbo = Time.time;
 		Assert.Equal(1.5f, d.JugadorFisica.turbo);
+		var cuerpo = d.JugadorFisica.Rigidbody;
+		float rapido = d.JugadorFisica.capVelocidad * 1.3f;               // bajo el tope del turbo (x1.5)
+		cuerpo.velocity = new Vector3(0, 0, rapido);
+		Anfitrion.Espera(0.2);
+		Assert.Equal(rapido, cuerpo.velocity.z, 3);
+		Anfitrion.Espera(1);
+		Toca(Jugador, "Comun/Turbo 2");
+		O("tecla Space");
+		Hasta(() => Time.time > inicioTurbo + 3.3f, 5);
+		Assert.Equal(1.5f, d.JugadorFisica.turbo);                         // el primero acaba: sigue el segundo
 		Toca(Jugador, "Comun/Granito");
 		float masa = d.JugadorFisica.Rigidbody.mass;
 		O("pulsa Carrera/Interfaz/PowerUp");                        // el botón en pantalla
@@ -155,7 +186,16 @@ public class CarreraTests : IDisposable
 		O("tecla Space", "toca Carrera/Bomba(Clone) Carrera/IA(Clone)[0]");
 		Assert.Equal(0, d.PowerupsNoGastados);
 		Hasta(() => Anfitrion.Busca("Carrera/Bomba(Clone)") == null, 5);   // explota y desaparece
+		Toca(Jugador, "Comun/Bomba 2");
+		Assert.Equal(1, d.PowerupsNoGastados);
+		O("tecla Space");
+		Assert.Equal(0, d.PowerupsNoGastados);
+		Assert.NotNull(Anfitrion.Busca("Carrera/Bomba(Clone)"));
 		Hasta(() => d.JugadorFisica.turbo == 1f, 5);                     // el turbo dura 3 s
+		var ia = Anfitrion.Busca("Carrera/IA(Clone)[0]");                // justo detrás de un rival: su rebufo
+		ia.GetComponent<VehiculoIA>().distanciaAdelantamiento = 2;
+		d.JugadorFisica.transform.position = ia.transform.position - ia.transform.forward;
+		Hasta(() => d.JugadorFisica.Rebufo, 2);
 	}
 
 	[Fact]
@@ -163,6 +203,8 @@ public class CarreraTests : IDisposable
 	{
 		ALaFicha();
 		Juega(Modo.CR_OBSTACULOS_CONTRARELOJ);
+		var cuerpo = DirectorDeCarrera.Instance.JugadorFisica.Rigidbody;
+		cuerpo.velocity = new Vector3(0, 0, 2);
 		O("tecla Escape");
 		Hasta(() => Time.timeScale == 0f, 5);
 		string reloj = P().Split('\n').First(l => l.Contains("Texto Reloj"));
@@ -171,6 +213,7 @@ public class CarreraTests : IDisposable
 		Hasta(() => Time.timeScale == 1f, 10, "pulsa " + M + "Ajustes/Cuadro Opciones/Boton Aceptar");
 		Anfitrion.Espera(1.5);
 		Assert.DoesNotContain(reloj, P());
+		Assert.Equal(new Vector3(0, 0, 2), cuerpo.velocity);               // sigue como iba
 	}
 
 	[Fact]
