@@ -146,7 +146,7 @@ namespace CyvaRex.SportsParty {
             // Instanciate the new block and configure it to fade
             nuevoCuadro = GameObject.Instantiate(
                transform.Find("Estadisticas/Punto 1").gameObject
-            ) as GameObject;;
+            );
             imageNuevoCuadro = nuevoCuadro.GetComponent<Image>();
             rectTransformNuevoCuadro = nuevoCuadro.GetComponent<RectTransform>();
             rectTransformOriginalCuadro = transform.Find("Estadisticas/Punto " + (activos+1)).GetComponent<RectTransform>();
@@ -192,7 +192,7 @@ namespace CyvaRex.SportsParty {
             if (activos < total) {
                siguienteCuadro = GameObject.Instantiate(
                   transform.Find("Estadisticas/Punto " + (activos+1)).gameObject
-               ) as GameObject;;
+               );
                imageSiguienteCuadro = siguienteCuadro.GetComponent<Image>();
                rectTransformSiguienteCuadro = siguienteCuadro.GetComponent<RectTransform>();
                rectTransformSiguienteCuadroOriginal = transform.Find("Estadisticas/Punto " + (activos+1)).GetComponent<RectTransform>();
