@@ -52,7 +52,7 @@ namespace CyvaRex.SportsParty
         }
         
         void Awake(){
-            coches = new SelectorCochesElemento[3];
+            coches = new SelectorCochesElemento[NUMERO_COCHES];
             coches[0] = transform.Find("Coche 1").GetComponent<SelectorCochesElemento>();
             coches[1] = transform.Find("Coche 2").GetComponent<SelectorCochesElemento>();
             coches[2] = transform.Find("Coche 3").GetComponent<SelectorCochesElemento>();
@@ -167,13 +167,13 @@ namespace CyvaRex.SportsParty
 				SonidosMenu.FocusInput();
 				// Selection wraps: 3 + 1 becomes 1 and 1 - 1 becomes 3.
 				cocheSeleccionado = cocheSeleccionado + sentido;
-				if(cocheSeleccionado > 3)
+				if(cocheSeleccionado > NUMERO_COCHES)
 				{
 					cocheSeleccionado = 1;
 				}
 				if(cocheSeleccionado < 1)
 				{
-					cocheSeleccionado = 3;
+					cocheSeleccionado = NUMERO_COCHES;
 				}
 
 				// OrdenCoches already reflects the new selection, so the new centre car moves in
@@ -208,17 +208,17 @@ namespace CyvaRex.SportsParty
         /// </summary>
         private int[] OrdenCoches()
         {
-            int[] ordenCoches = new int[3];
+            int[] ordenCoches = new int[NUMERO_COCHES];
             ordenCoches[0] = cocheSeleccionado;
             ordenCoches[1] = cocheSeleccionado+1;
-            if(ordenCoches[1] > 3)
+            if(ordenCoches[1] > NUMERO_COCHES)
             {
-                ordenCoches[1] = ordenCoches[1]-3;
+                ordenCoches[1] = ordenCoches[1]-NUMERO_COCHES;
             }
             ordenCoches[2] = cocheSeleccionado+2;
-            if(ordenCoches[2] > 3)
+            if(ordenCoches[2] > NUMERO_COCHES)
             {
-                ordenCoches[2] = ordenCoches[2]-3;
+                ordenCoches[2] = ordenCoches[2]-NUMERO_COCHES;
             }
 
             return ordenCoches;
