@@ -163,7 +163,6 @@ namespace CyvaRex.SportsParty
                 {
                     callbackClickJuego(banderaMaracao.GetComponent<DatosJuego>().Datos);
                 }
-                return;
             };
             banderaSupermarketRace.Click = () =>
             {
@@ -234,7 +233,6 @@ namespace CyvaRex.SportsParty
                 {
                     callbackClickJuego(banderaXtremeSurfers.GetComponent<DatosJuego>().Datos);
                 }
-                return;
             };
             banderaUrbanRoller.Click = () =>
             {
@@ -298,7 +296,6 @@ namespace CyvaRex.SportsParty
                 {
                     callbackClickJuego(banderaSnowboard.GetComponent<DatosJuego>().Datos);
                 }
-                return;
             };
             banderaBMX.Click = () =>
             {
