@@ -129,21 +129,21 @@ namespace CyvaRex.SportsParty
 					{
 						if (counter == 1) 
 						{
-							trofeoOroNombre.text = valor.Key.ToString();
+							trofeoOroNombre.text = valor.Key;
 							trofeoOroPuntos.text = Core.FormateaNumero( valor.Value );
 
 						}
 
 						else if (counter == 2) 
 						{
-							trofeoPlataNombre.text = valor.Key.ToString();
+							trofeoPlataNombre.text = valor.Key;
 							trofeoPlataPuntos.text = Core.FormateaNumero( valor.Value ); 
 
 						}
 
 						else if (counter == 3) 
 						{
-							trofeoBronceNombre.text = valor.Key.ToString();
+							trofeoBronceNombre.text = valor.Key;
 							trofeoBroncePuntos.text = Core.FormateaNumero( valor.Value );
 
 						}
