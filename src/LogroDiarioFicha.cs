@@ -154,8 +154,7 @@ namespace CyvaRex.SportsParty
         {
             // Linear blend from the pending to the completed colour. Alpha defaults to 1 here, so
             // any alpha in those colours is ignored.
-            Color colorTexto = new Color(colorTextoPendiente.r + (colorTextoCompletado.r - colorTextoPendiente.r) * paso, colorTextoPendiente.g + (colorTextoCompletado.g - colorTextoPendiente.g) * paso, colorTextoPendiente.b + (colorTextoCompletado.b - colorTextoPendiente.b) * paso);
-            textoLogro.color = colorTexto;
+            textoLogro.color = new Color(colorTextoPendiente.r + (colorTextoCompletado.r - colorTextoPendiente.r) * paso, colorTextoPendiente.g + (colorTextoCompletado.g - colorTextoPendiente.g) * paso, colorTextoPendiente.b + (colorTextoCompletado.b - colorTextoPendiente.b) * paso);
         }
 
         private void MuestraTick()

@@ -217,8 +217,7 @@ namespace CyvaRex.SportsParty
                 monedaTemp.name = "Moneda Voladora";
                 // Coins start from the Monedas child of the day matching dia, so dia must be 1 to
                 // 5.
-                GameObject PuntoInicio = transform.Find("Dia " + dia + " Reto/Monedas").gameObject;
-                monedaTemp.Reset(PuntoInicio.GetComponent<RectTransform>().position);
+                monedaTemp.Reset(transform.Find("Dia " + dia + " Reto/Monedas").GetComponent<RectTransform>().position);
                 monedaTemp.Lanza(puntoMonedaMarcador.position);
                 // The delay is split so the whole burst lasts tiempoRetoDiarioSalidaMonedas
                 // whatever the count; for day 3 each gap is a thirtieth of it.
