@@ -14,7 +14,7 @@ namespace CyvaRex.SportsParty
 		private Text textoTiempo;
 		private GameObject relojTiempo;
 		private GameObject textoRegistro;
-		private float msActualiza;
+		private float tiempoActualiza;
 
 		void Awake()
 		{
@@ -35,13 +35,13 @@ namespace CyvaRex.SportsParty
 
 		void Update()
 		{
-			msActualiza += Time.deltaTime;
+			tiempoActualiza += Time.deltaTime;
 
 			// Subtracting keeps the leftover time so updates stay on a 0.25 s cadence regardless
 			// of frame rate.
-			if(msActualiza >= 0.25f)
+			if(tiempoActualiza >= 0.25f)
 			{
-				msActualiza -= 0.25f;
+				tiempoActualiza -= 0.25f;
 				ActualizaTiempo();
 			}
 		}
@@ -50,7 +50,7 @@ namespace CyvaRex.SportsParty
 		{
 			if(UsuarioLocal.Usuario.Logueado)
 			{
-				msActualiza = 0;
+				tiempoActualiza = 0;
 				ActualizaTiempo();
 			}
 		}
