@@ -14,11 +14,11 @@ namespace CyvaRex.SportsParty.CrazyRace{
             GameObject instantiation;
             if (obj < 5) {
 
-                instantiation = (GameObject)Instantiate(prefabBoteCyvarexGrande, transform.position, transform.rotation);
+                instantiation = Instantiate(prefabBoteCyvarexGrande, transform.position, transform.rotation);
 
             } 
             else {
-                instantiation = (GameObject)Instantiate(prefabBoteCyvarexPequeño, transform.position, transform.rotation);
+                instantiation = Instantiate(prefabBoteCyvarexPequeño, transform.position, transform.rotation);
             }
             // Parenting moves the jar with the spawner and removes it when the spawner is
             // destroyed.

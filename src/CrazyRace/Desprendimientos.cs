@@ -11,7 +11,7 @@ public class Desprendimientos : MonoBehaviour {
 		// About a 3.5% chance per physics step, so the rate follows the fixed timestep rather than
 		// the frame rate.
 		if(Random.value < 0.035) {
-			GameObject go = Instantiate(bolaDeNieve) as GameObject;
+			GameObject go = Instantiate(bolaDeNieve);
 			float scale = Random.Range(0.5f, 1.1f);
 
 			go.name = "Bola de nieve";

@@ -412,7 +412,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                     nombres += coches[i].ToString() + ", ";
                     // The i/10 argument gives each rival a different value: 0, 0.1, 0.2, and so
                     // on.
-                    cochesIA[i] = Coche.Generar(cocheJugador, aceleracion, velocidad, manejo, peso, TipoDeCarreraActual, ((float)i) / 10f, coches[i]);
+                    cochesIA[i] = Coche.Generar(cocheJugador, aceleracion, velocidad, manejo, peso, TipoDeCarreraActual, i / 10f, coches[i]);
                 }
             }
 
@@ -428,7 +428,7 @@ namespace CyvaRex.SportsParty.CrazyRace
             // The value of disponible is read as a level out of ten, so it is linearly mapped into
             // the range. For example, disponible 5 with aceleracion (800,1050) gives 800 + 250*0.5
             // = 925.
-            float aa = ((float)variable.disponible) / 10f;
+            float aa = variable.disponible / 10f;
             float pos = rango.x + ((rango.y - rango.x) * aa); //Quédate con esta versión
 
             return pos;
@@ -586,7 +586,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                 
                 if (i == 0)
                 {
-                    newCar = (GameObject)Instantiate(prefabJugador, cochesEnParrilla[i].parrilla.position, cochesEnParrilla[i].parrilla.rotation);
+                    newCar = Instantiate(prefabJugador, cochesEnParrilla[i].parrilla.position, cochesEnParrilla[i].parrilla.rotation);
                     vehiculoRecorridoTemp = newCar.GetComponentInChildren<VehiculoRecorrido>();
                     mainDrive = vehiculoRecorridoTemp;
                     camara.NuevoObjeto(newCar.transform.FindChild("Posicion Camara").transform, newCar.transform.FindChild("Position Objetivo Camara").transform);
@@ -615,7 +615,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                             Pausar(true);
                         });
 
-                    GameObject puntoMinimapa = Instantiate(prefabPuntoMinimapa) as GameObject;
+                    GameObject puntoMinimapa = Instantiate(prefabPuntoMinimapa);
                     puntoMinimapa.transform.SetParent(minimapa.rectTransform);
                     jugadorPuntoMinimapa = puntoMinimapa.GetComponent<PuntoMinimapa>();
                     // The player uses the icon at the car id; rivals use id + 6, so iconosMinimapa
@@ -626,7 +626,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                 }
                 else
                 {
-                    newCar = (GameObject)Instantiate(prefabIA, cochesEnParrilla[i].parrilla.position, cochesEnParrilla[i].parrilla.rotation);
+                    newCar = Instantiate(prefabIA, cochesEnParrilla[i].parrilla.position, cochesEnParrilla[i].parrilla.rotation);
                     vehiculoRecorridoTemp = newCar.GetComponentInChildren<VehiculoRecorrido>();
                     IADrive.Add(vehiculoRecorridoTemp);
 
@@ -643,7 +643,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                             Meta(cachedIndex);
                         });
 
-                    GameObject puntoMinimapa = Instantiate(prefabPuntoMinimapa) as GameObject;
+                    GameObject puntoMinimapa = Instantiate(prefabPuntoMinimapa);
                     puntoMinimapa.transform.SetParent(minimapa.rectTransform);
                     PuntoMinimapa iAPuntoMinimapa = puntoMinimapa.GetComponent<PuntoMinimapa>();
                     iAPuntoMinimapa.CambiarSprite(minimapa.iconosMinimapa[(int)cochesEnParrilla[i].coche.id + 6], .5f, .8f);
@@ -708,7 +708,7 @@ namespace CyvaRex.SportsParty.CrazyRace
         GameObject IniciarElementoSeguidor(GameObject prefab, Transform objetivo)
         {
             // Buscamos el prefab del mismo color
-            GameObject elementoSeguidor = Instantiate(prefab) as GameObject;
+            GameObject elementoSeguidor = Instantiate(prefab);
             // Hacemos que el coche de movimiento compatible sea el padre del coche final
             elementoSeguidor.GetComponent<ElementoSeguidor>().NuevoObjeto(objetivo);
             //Editado en posteriores versiones: de otra forma, los elementos seguidor no dependen del director de carrera al ser instanciados como hijos de otro objeto.
