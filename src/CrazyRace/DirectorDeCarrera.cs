@@ -406,10 +406,8 @@ namespace CyvaRex.SportsParty.CrazyRace
 
                 //Antes de usarlo: necesitamos convertir los delimitadores del editor en Unity en los de (más) verdad
 
-                string nombres = string.Empty;
                 for (int i = 0; i < numeroIAs; i++)
                 {
-                    nombres += coches[i].ToString() + ", ";
                     // The i/10 argument gives each rival a different value: 0, 0.1, 0.2, and so
                     // on.
                     cochesIA[i] = Coche.Generar(cocheJugador, aceleracion, velocidad, manejo, peso, TipoDeCarreraActual, i / 10f, coches[i]);
@@ -429,9 +427,7 @@ namespace CyvaRex.SportsParty.CrazyRace
             // the range. For example, disponible 5 with aceleracion (800,1050) gives 800 + 250*0.5
             // = 925.
             float aa = variable.disponible / 10f;
-            float pos = rango.x + ((rango.y - rango.x) * aa); //Quédate con esta versión
-
-            return pos;
+            return rango.x + ((rango.y - rango.x) * aa); //Quédate con esta versión
         }
 
 

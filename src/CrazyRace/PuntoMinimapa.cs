@@ -19,8 +19,7 @@ namespace CyvaRex.SportsParty.CrazyRace
             {
                 // Height is dropped: world x and z become the marker's UI x and y unscaled, so
                 // (12, 3, -5) lands at (12, -5).
-                Vector2 newPosition = new Vector2(position.x, position.z);
-                rectTransform.anchoredPosition = newPosition;
+                rectTransform.anchoredPosition = new Vector2(position.x, position.z);
             }
         }
 

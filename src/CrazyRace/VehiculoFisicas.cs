@@ -208,8 +208,7 @@ namespace CyvaRex.SportsParty.CrazyRace{
 					miFriccion = hit.collider.material.dynamicFriction;
 					ActivarParticulas(hit.collider.material);
 				}
-				Vector3 nuevaPosicion = hit.point;
-				Rigidbody.position = nuevaPosicion;
+				Rigidbody.position = hit.point;
 			}
 
 			// With no wheel on track or snow, rotation is restored to the last stored one so the

@@ -44,8 +44,7 @@ namespace CyvaRex.SportsParty.CrazyRace{
 				// Drifts when steering is past 0.4, about 72 degrees off target.
 				bool derrape = anguloDestino > 0.4f || anguloDestino < -0.4f ? true : false;
 
-				Vector2 actualizacion = new Vector2(1f, anguloDestino);
-				vehiculoFisicas.ActualizarFisicas(actualizacion, derrape);
+				vehiculoFisicas.ActualizarFisicas(new Vector2(1f, anguloDestino), derrape);
 			}
 				// Runs even when the AI is off; it uses the list from the last distance check.
 				CalcularRebufo();

@@ -55,7 +55,6 @@ namespace CyvaRex.SportsParty.CrazyRace{
 		}
 
 		bool GestionarInput(){
-			bool ret = false;
 			return GetScreenTouch ();
 		}
 
