@@ -545,8 +545,8 @@ namespace CyvaRex.SportsParty.CrazyRace
             {
                 Interfaz.Instance.TextoPosicionMovil.Muestra();
             }
-            // The casts used are mode 0 for time trial and mode 1 for every other race type.
-            Interfaz.Instance.MarcadoresIngame.MuestraInstancia((MarcadoresInGame.Modo)(TipoDeCarreraActual == TipoDeCarrera.Contrareloj ? 0 : 1));
+            // The clock shows for time trial only; every other race type goes without it.
+            Interfaz.Instance.MarcadoresIngame.MuestraInstancia(TipoDeCarreraActual == TipoDeCarrera.Contrareloj ? MarcadoresInGame.Modo.CON_TIEMPO : MarcadoresInGame.Modo.SIN_TIEMPO);
 
             // The race clock starts after the drive events are fired, so Meta measures times from
             // this moment.
