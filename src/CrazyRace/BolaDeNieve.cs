@@ -12,8 +12,8 @@ namespace CyvaRex.SportsParty.CrazyRace {
 			if (bolaActiva){
 				// The vector toward the target, so the pull grows with distance. It only applies
 				// after the ball has touched the track or snow.
-				Vector3 origen = posicionDestino.position - transform.position;
-				GetComponent<Rigidbody>().AddForce(origen * 1); 
+				Vector3 direccion = posicionDestino.position - transform.position;
+				GetComponent<Rigidbody>().AddForce(direccion * 1); 
 			}
 			// Removed once it falls below the target height.
 			if (transform.position.y < posicionDestino.position.y) Destroy(this.gameObject);

@@ -10,9 +10,9 @@ namespace CyvaRex.SportsParty.CrazyRace{
 
             // Random.Range with int arguments returns 0 to 99, so the large jar appears about 5
             // times in 100 and the small one otherwise.
-            float obj = Random.Range(0, 100);
+            float azar = Random.Range(0, 100);
             GameObject instantiation;
-            if (obj < 5) {
+            if (azar < 5) {
 
                 instantiation = Instantiate(prefabBoteCyvarexGrande, transform.position, transform.rotation);
 

@@ -36,17 +36,17 @@ namespace CyvaRex.SportsParty.CrazyRace{
 
 			Debug.Log ("Coche referencia : " + cocheReferencia.id.ToString());
 
-			int randomG = 1;
+			int nivel = 1;
 
 			if (  cocheReferencia.id == IdCoches.OsoRojo || cocheReferencia.id == IdCoches.OsoAmarillo ) {
-				randomG = 1;
+				nivel = 1;
 			} else if ( cocheReferencia.id == IdCoches.EsquimalAmarillo || cocheReferencia.id == IdCoches.EsquimalAzul )  {
-				randomG = 2;
+				nivel = 2;
 			} else if ( cocheReferencia.id == IdCoches.PinguinoAzul || cocheReferencia.id == IdCoches.PinguinoNegro )  {
-				randomG = 3;
+				nivel = 3;
 			} 
 
-			return randomG;
+			return nivel;
 		}
 
 
@@ -65,13 +65,13 @@ namespace CyvaRex.SportsParty.CrazyRace{
 				float accel 	= Random.Range(aceleracionRango.x + (aceleracionRango.y - aceleracionRango.x) * 0.2f, aceleracionRango.x + (aceleracionRango.y - aceleracionRango.x) * 0.5f);
 				float capVeloc 	= Random.Range(velocidadRango.x + (velocidadRango.y - velocidadRango.x) * 0.2f, velocidadRango.x + (velocidadRango.y - velocidadRango.x) * 0.5f);  
 				float angGiro 	= Random.Range(manejoRango.x + (manejoRango.y - manejoRango.x) * 0.2f, manejoRango.x + (manejoRango.y - manejoRango.x) * 0.5f);							
-				float mAss 		= Random.Range(pesoRango.x + (pesoRango.y - pesoRango.x) * 0.2f, pesoRango.x + (pesoRango.y - pesoRango.x) * 0.5f) ;							
+				float masa 		= Random.Range(pesoRango.x + (pesoRango.y - pesoRango.x) * 0.2f, pesoRango.x + (pesoRango.y - pesoRango.x) * 0.5f) ;							
 
 				return new Coche ( id,
 					accel,
 					capVeloc,
 					angGiro,
-					mAss);
+					masa);
 			}
 			else if (nivel == 2)
 			{
@@ -81,13 +81,13 @@ namespace CyvaRex.SportsParty.CrazyRace{
 				float accel 	= Random.Range(aceleracionRango.x + (aceleracionRango.y - aceleracionRango.x) * 0.4f, aceleracionRango.x + (aceleracionRango.y - aceleracionRango.x) * 0.8f);
 				float capVeloc 	= Random.Range(velocidadRango.x + (velocidadRango.y - velocidadRango.x) * 0.4f, velocidadRango.x + (velocidadRango.y - velocidadRango.x) * 0.8f);  
 				float angGiro 	= Random.Range(manejoRango.x + (manejoRango.y - manejoRango.x) * 0.4f, manejoRango.x + (manejoRango.y - manejoRango.x) * 0.8f);							
-				float mAss 		= Random.Range(pesoRango.x + (pesoRango.y - pesoRango.x) * 0.4f, pesoRango.x + (pesoRango.y - pesoRango.x) * 0.8f) ;							
+				float masa 		= Random.Range(pesoRango.x + (pesoRango.y - pesoRango.x) * 0.4f, pesoRango.x + (pesoRango.y - pesoRango.x) * 0.8f) ;							
 
 				return new Coche ( id,
 					accel,
 					capVeloc,
 					angGiro,
-					mAss);
+					masa);
 			}else{
 				// Bands above 100% let level 3 rivals exceed the top of the given range.
 				Debug.Log (Random.Range (velocidadRango.x + (velocidadRango.y - velocidadRango.x) * 0.8f, velocidadRango.x + (velocidadRango.y - velocidadRango.x) * 1.2f));
@@ -96,13 +96,13 @@ namespace CyvaRex.SportsParty.CrazyRace{
 				float accel 	= Random.Range(aceleracionRango.x + (aceleracionRango.y - aceleracionRango.x) * 0.8f, aceleracionRango.x + (aceleracionRango.y - aceleracionRango.x) * 1.3f);
 				float capVeloc 	= Random.Range(velocidadRango.x + (velocidadRango.y - velocidadRango.x) * 0.8f, velocidadRango.x + (velocidadRango.y - velocidadRango.x) * 1.2f);  
 				float angGiro 	= Random.Range(manejoRango.x + (manejoRango.y - manejoRango.x) * 0.8f, manejoRango.x + (manejoRango.y - manejoRango.x) * 1.2f);							
-				float mAss 		= Random.Range(pesoRango.x + (pesoRango.y - pesoRango.x) * 0.8f, pesoRango.x + (pesoRango.y - pesoRango.x) * 1.2f) ;							
+				float masa 		= Random.Range(pesoRango.x + (pesoRango.y - pesoRango.x) * 0.8f, pesoRango.x + (pesoRango.y - pesoRango.x) * 1.2f) ;							
 
 				return new Coche ( id,
 					accel,
 					capVeloc,
 					angGiro,
-					mAss);
+					masa);
 			}			
 		}
 
@@ -110,9 +110,9 @@ namespace CyvaRex.SportsParty.CrazyRace{
 		/// The level comes only from the reference car's skin; levelOffset and the race type do not
 		/// change the result.
 		/// </summary>
-		public static Coche Generar(Coche cocheReferencia, Vector2 aceleracionRango, Vector2 velocidadRango, Vector2 manejoRango, Vector2 pesoRango, TipoDeCarrera tipoDeCarrera, float levelOffset, IdCoches IdCoches = IdCoches.OsoRojo) {
+		public static Coche Generar(Coche cocheReferencia, Vector2 aceleracionRango, Vector2 velocidadRango, Vector2 manejoRango, Vector2 pesoRango, TipoDeCarrera tipoDeCarrera, float levelOffset, IdCoches id = IdCoches.OsoRojo) {
 
-			return Generar(Nivel(cocheReferencia, aceleracionRango, velocidadRango, manejoRango, pesoRango), cocheReferencia, aceleracionRango, velocidadRango, manejoRango, pesoRango, tipoDeCarrera, IdCoches);
+			return Generar(Nivel(cocheReferencia, aceleracionRango, velocidadRango, manejoRango, pesoRango), cocheReferencia, aceleracionRango, velocidadRango, manejoRango, pesoRango, tipoDeCarrera, id);
 
 		}
 

@@ -426,8 +426,8 @@ namespace CyvaRex.SportsParty.CrazyRace
             // The value of disponible is read as a level out of ten, so it is linearly mapped into
             // the range. For example, disponible 5 with aceleracion (800,1050) gives 800 + 250*0.5
             // = 925.
-            float aa = variable.disponible / 10f;
-            return rango.x + ((rango.y - rango.x) * aa); //Quédate con esta versión
+            float proporcion = variable.disponible / 10f;
+            return rango.x + ((rango.y - rango.x) * proporcion); //Quédate con esta versión
         }
 
 

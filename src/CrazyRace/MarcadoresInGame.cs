@@ -130,9 +130,9 @@ namespace CyvaRex.SportsParty.CrazyRace {
                 tiempo = 0;
             }
 
-            int minutosInt = Mathf.FloorToInt( tiempo );
-            int minutos = Mathf.FloorToInt( minutosInt / 60 );
-            int segundos = Mathf.FloorToInt( minutosInt % 60 );
+            int segundosTotales = Mathf.FloorToInt( tiempo );
+            int minutos = Mathf.FloorToInt( segundosTotales / 60 );
+            int segundos = Mathf.FloorToInt( segundosTotales % 60 );
 
             string str = string.Empty;
             str += minutos.ToString();

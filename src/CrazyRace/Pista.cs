@@ -355,11 +355,11 @@ namespace CyvaRex.SportsParty.CrazyRace{
 				}
 				
 				// Dibujar los objetos de la pista
-				List<GameObject> obstaculosActuales = DamePistaActual();
-				if (obstaculosActuales.Count>0){
-					for (int i=0; i<obstaculosActuales.Count; i++){
-						if (obstaculosActuales[i]!=null){
-							DibujarCruz(obstaculosActuales[i].transform, Color.red);
+				List<GameObject> objetosActuales = DamePistaActual();
+				if (objetosActuales.Count>0){
+					for (int i=0; i<objetosActuales.Count; i++){
+						if (objetosActuales[i]!=null){
+							DibujarCruz(objetosActuales[i].transform, Color.red);
 						}
 					}
 				}

@@ -122,9 +122,9 @@ namespace CyvaRex.SportsParty.CrazyRace
                     GameObject bomba = Instantiate(prefabBomba);
                     bomba.transform.SetParent(transform.parent);
                     VehiculoFisicas jugadorFisica = DirectorDeCarrera.Instance.JugadorFisica;
-                    Transform tBomba = jugadorFisica.transform;
-                    bomba.transform.position = tBomba.position + new Vector3(0f, bombaOffset, 0f);
-                    Vector3 forward = tBomba.forward;
+                    Transform tJugador = jugadorFisica.transform;
+                    bomba.transform.position = tJugador.position + new Vector3(0f, bombaOffset, 0f);
+                    Vector3 forward = tJugador.forward;
                     Vector3 velocidadCoche = jugadorFisica.Rigidbody.velocity;
                     // The throw velocity is given relative to the car's heading and added to the
                     // car's velocity. Heading (0,0,1), throw (10,5) and car speed (0,0,20) give
