@@ -406,13 +406,11 @@ namespace CyvaRex.SportsParty.CrazyRace
 
                 //Antes de usarlo: necesitamos convertir los delimitadores del editor en Unity en los de (más) verdad
 
-                string nombres = string.Empty;
                 for (int i = 0; i < numeroIAs; i++)
                 {
-                    nombres += coches[i].ToString() + ", ";
                     // The i/10 argument gives each rival a different value: 0, 0.1, 0.2, and so
                     // on.
-                    cochesIA[i] = Coche.Generar(cocheJugador, aceleracion, velocidad, manejo, peso, TipoDeCarreraActual, ((float)i) / 10f, coches[i]);
+                    cochesIA[i] = Coche.Generar(cocheJugador, aceleracion, velocidad, manejo, peso, TipoDeCarreraActual, i / 10f, coches[i]);
                 }
             }
 
@@ -428,10 +426,8 @@ namespace CyvaRex.SportsParty.CrazyRace
             // The value of disponible is read as a level out of ten, so it is linearly mapped into
             // the range. For example, disponible 5 with aceleracion (800,1050) gives 800 + 250*0.5
             // = 925.
-            float aa = ((float)variable.disponible) / 10f;
-            float pos = rango.x + ((rango.y - rango.x) * aa); //Quédate con esta versión
-
-            return pos;
+            float proporcion = variable.disponible / 10f;
+            return rango.x + ((rango.y - rango.x) * proporcion); //Quédate con esta versión
         }
 
 
@@ -549,8 +545,8 @@ namespace CyvaRex.SportsParty.CrazyRace
             {
                 Interfaz.Instance.TextoPosicionMovil.Muestra();
             }
-            // The casts used are mode 0 for time trial and mode 1 for every other race type.
-            Interfaz.Instance.MarcadoresIngame.MuestraInstancia((MarcadoresInGame.Modo)(TipoDeCarreraActual == TipoDeCarrera.Contrareloj ? 0 : 1));
+            // The clock shows for time trial only; every other race type goes without it.
+            Interfaz.Instance.MarcadoresIngame.MuestraInstancia(TipoDeCarreraActual == TipoDeCarrera.Contrareloj ? MarcadoresInGame.Modo.CON_TIEMPO : MarcadoresInGame.Modo.SIN_TIEMPO);
 
             // The race clock starts after the drive events are fired, so Meta measures times from
             // this moment.
@@ -586,7 +582,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                 
                 if (i == 0)
                 {
-                    newCar = (GameObject)Instantiate(prefabJugador, cochesEnParrilla[i].parrilla.position, cochesEnParrilla[i].parrilla.rotation);
+                    newCar = Instantiate(prefabJugador, cochesEnParrilla[i].parrilla.position, cochesEnParrilla[i].parrilla.rotation);
                     vehiculoRecorridoTemp = newCar.GetComponentInChildren<VehiculoRecorrido>();
                     mainDrive = vehiculoRecorridoTemp;
                     camara.NuevoObjeto(newCar.transform.FindChild("Posicion Camara").transform, newCar.transform.FindChild("Position Objetivo Camara").transform);
@@ -615,7 +611,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                             Pausar(true);
                         });
 
-                    GameObject puntoMinimapa = Instantiate(prefabPuntoMinimapa) as GameObject;
+                    GameObject puntoMinimapa = Instantiate(prefabPuntoMinimapa);
                     puntoMinimapa.transform.SetParent(minimapa.rectTransform);
                     jugadorPuntoMinimapa = puntoMinimapa.GetComponent<PuntoMinimapa>();
                     // The player uses the icon at the car id; rivals use id + 6, so iconosMinimapa
@@ -626,7 +622,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                 }
                 else
                 {
-                    newCar = (GameObject)Instantiate(prefabIA, cochesEnParrilla[i].parrilla.position, cochesEnParrilla[i].parrilla.rotation);
+                    newCar = Instantiate(prefabIA, cochesEnParrilla[i].parrilla.position, cochesEnParrilla[i].parrilla.rotation);
                     vehiculoRecorridoTemp = newCar.GetComponentInChildren<VehiculoRecorrido>();
                     IADrive.Add(vehiculoRecorridoTemp);
 
@@ -643,7 +639,7 @@ namespace CyvaRex.SportsParty.CrazyRace
                             Meta(cachedIndex);
                         });
 
-                    GameObject puntoMinimapa = Instantiate(prefabPuntoMinimapa) as GameObject;
+                    GameObject puntoMinimapa = Instantiate(prefabPuntoMinimapa);
                     puntoMinimapa.transform.SetParent(minimapa.rectTransform);
                     PuntoMinimapa iAPuntoMinimapa = puntoMinimapa.GetComponent<PuntoMinimapa>();
                     iAPuntoMinimapa.CambiarSprite(minimapa.iconosMinimapa[(int)cochesEnParrilla[i].coche.id + 6], .5f, .8f);
@@ -708,7 +704,7 @@ namespace CyvaRex.SportsParty.CrazyRace
         GameObject IniciarElementoSeguidor(GameObject prefab, Transform objetivo)
         {
             // Buscamos el prefab del mismo color
-            GameObject elementoSeguidor = Instantiate(prefab) as GameObject;
+            GameObject elementoSeguidor = Instantiate(prefab);
             // Hacemos que el coche de movimiento compatible sea el padre del coche final
             elementoSeguidor.GetComponent<ElementoSeguidor>().NuevoObjeto(objetivo);
             //Editado en posteriores versiones: de otra forma, los elementos seguidor no dependen del director de carrera al ser instanciados como hijos de otro objeto.
