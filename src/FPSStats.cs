@@ -3,21 +3,21 @@ using UnityEngine;
 public class FPSStats : MonoBehaviour {
 
 	private float deltaTime;
-	private float ultimoDeltaTime;
+	private float ultimoTiempo;
 	private float msec;
 	private float fps;
 	
 	void Awake()
 	{
-		ultimoDeltaTime = Time.realtimeSinceStartup;
+		ultimoTiempo = Time.realtimeSinceStartup;
 	}
 	
 	void Update () 
 	{
-		deltaTime = Time.realtimeSinceStartup - ultimoDeltaTime;
+		deltaTime = Time.realtimeSinceStartup - ultimoTiempo;
 		msec = deltaTime * 1000.0f;
 		fps = 1.0f / deltaTime;
-		ultimoDeltaTime = Time.realtimeSinceStartup;
+		ultimoTiempo = Time.realtimeSinceStartup;
 	}
 
 	void OnGUI()
