@@ -105,7 +105,7 @@ namespace CyvaRex.SportsParty
 			// all are destroyed together.
 			for (int i = 0; i < 8; i++)
 			{
-				GameObject sonidoTemp = Instantiate(prefabSonidoMoneda) as GameObject;
+				GameObject sonidoTemp = Instantiate(prefabSonidoMoneda);
 				sonidoTemp.transform.parent = transform;
 				sonidoTemp.transform.name = "Sonido Moneda";
 				sonidosCreados.Add(sonidoTemp);
@@ -136,7 +136,7 @@ namespace CyvaRex.SportsParty
 			// Zero or negative cuanta creates no objects; 10 units spawn over 1 s at 0.1 s each.
 			for (int i = 0; i < cuanta; i++)
 			{
-				GameObject sonidoTemp = Instantiate(prefabSonidoEnergia) as GameObject;
+				GameObject sonidoTemp = Instantiate(prefabSonidoEnergia);
 				sonidoTemp.transform.parent = transform;
 				sonidoTemp.transform.name = "Sonido Energia";
 				sonidosCreados.Add(sonidoTemp);
