@@ -162,8 +162,7 @@ namespace CyvaRex.SportsParty {
 		private void MueveMonedasUpdate(float paso) {
 			// CeilToInt rounds toward the target while coins increase. For example, going from 100
 			// to 150, at step 0.5 the counter shows 125, and at step 1 it shows exactly 150.
-			int actual = Mathf.CeilToInt(monedasPreAnimacion + monedasDiferenciaAnimacion * paso);
-			textoMonedas.text = Core.FormateaNumero(actual); 
+			textoMonedas.text = Core.FormateaNumero(Mathf.CeilToInt(monedasPreAnimacion + monedasDiferenciaAnimacion * paso)); 
 		}
 		
 		private void ActualizaMonedas() {

@@ -320,8 +320,7 @@ namespace CyvaRex.SportsParty
 
 			// Ceiling rounding. Example: going from 100 to 90 with paso 0.55 gives 94.5, which
 			// shows as 95.
-			int monedasNuevas = Mathf.CeilToInt(monedasPreAnimacion + monedasDiferenciaAnimacion * paso);
-			textoMonedas.text = Core.FormateaNumero(monedasNuevas);
+			textoMonedas.text = Core.FormateaNumero(Mathf.CeilToInt(monedasPreAnimacion + monedasDiferenciaAnimacion * paso));
 		}
 
 		private void MuevePacks()

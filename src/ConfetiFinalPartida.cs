@@ -36,10 +36,8 @@ namespace CyvaRex.SportsParty
 		{
 			// The emitters sit on the left and right edges of the confetti camera, vertically
 			// centred. They are placed 10 units past the near plane so the particles can be seen.
-			Vector3 posicionDerecha = camaraConfeti.ViewportToWorldPoint(new Vector3(1f, 0.5f, camaraConfeti.nearClipPlane + 10f));
-			puntoDerecha.transform.position = posicionDerecha;
-			Vector3 posicionIzquierda = camaraConfeti.ViewportToWorldPoint(new Vector3(0f, 0.5f, camaraConfeti.nearClipPlane + 10f));
-			puntoIzquierda.transform.position = posicionIzquierda;
+			puntoDerecha.transform.position = camaraConfeti.ViewportToWorldPoint(new Vector3(1f, 0.5f, camaraConfeti.nearClipPlane + 10f));
+			puntoIzquierda.transform.position = camaraConfeti.ViewportToWorldPoint(new Vector3(0f, 0.5f, camaraConfeti.nearClipPlane + 10f));
 		}
 
 		// *************************************************************************************
