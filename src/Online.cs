@@ -70,8 +70,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAPIStatus != null) callbackAPIStatus(APIStatusStatus.OFFLINE);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackAPIStatus != null) callbackAPIStatus(APIStatusStatus.ERROR);
 					}
 				}
@@ -138,8 +137,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = password;
 							if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.ERROR);
 					}
 				}
@@ -207,8 +205,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = passwordNuevo;
 							if(callbackRegistraInvitado != null) callbackRegistraInvitado(RegistraInvitadoStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackRegistraInvitado != null) callbackRegistraInvitado(RegistraInvitadoStatus.ERROR);
 					}
 				}
@@ -276,8 +273,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = password;
 							if(callbackLoginUsuario != null) callbackLoginUsuario(LoginUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackLoginUsuario != null) callbackLoginUsuario(LoginUsuarioStatus.ERROR);
 					}
 				}
@@ -426,8 +422,7 @@ namespace CyvaRex.SportsParty{
 							// Datos correctos
 							if(callbackUsuarioDatos != null) callbackUsuarioDatos(UsuarioDatosStatus.CORRECTO);
 						}
-					}catch(Exception e){
-						string exString = e.Message;
+					}catch(Exception){
 						if(callbackUsuarioDatos != null) callbackUsuarioDatos(UsuarioDatosStatus.ERROR);
 					}
 				}
@@ -485,8 +480,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAvatarUsuario != null) callbackAvatarUsuario(AvatarUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackAvatarUsuario != null) callbackAvatarUsuario(AvatarUsuarioStatus.ERROR);
 					}
 				}
@@ -561,8 +555,7 @@ namespace CyvaRex.SportsParty{
 							// Éxito
 							if(callbackEmailUsuario != null) callbackEmailUsuario(EmailUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackEmailUsuario != null) callbackEmailUsuario(EmailUsuarioStatus.ERROR);
 					}
 				}
@@ -623,8 +616,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = passwordNuevo;
 							if(callbackCambiaPassword != null) callbackCambiaPassword(CambiaPasswordStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackCambiaPassword != null) callbackCambiaPassword(CambiaPasswordStatus.ERROR);
 					}
 				}
@@ -682,8 +674,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackRenombraUsuario != null) callbackRenombraUsuario(RenombraUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackRenombraUsuario != null) callbackRenombraUsuario(RenombraUsuarioStatus.ERROR);
 					}
 				}
@@ -743,8 +734,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAnadeEnergia != null) callbackAnadeEnergia(AnadeEnergiaStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackAnadeEnergia != null) callbackAnadeEnergia(AnadeEnergiaStatus.ERROR);
 					}
 				}
@@ -816,8 +806,7 @@ namespace CyvaRex.SportsParty{
 							// Sigue todo OK
 							if(callbackIniciaPartida != null) callbackIniciaPartida(IniciaPartidaStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackIniciaPartida != null) callbackIniciaPartida(IniciaPartidaStatus.ERROR);
 					}
 				}
@@ -1281,8 +1270,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackRecuperarPassword != null) callbackRecuperarPassword(RecuperarPasswordStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackRecuperarPassword != null) callbackRecuperarPassword(RecuperarPasswordStatus.ERROR);
 					}
 				}
