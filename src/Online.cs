@@ -132,8 +132,8 @@ namespace CyvaRex.SportsParty{
 							RegistraUsuarioMensaje = statusRegistraUsuarioObject["err_msg"].ToString ();
 							if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.INCORRECTO);
 						}else{
-							Dictionary<string,object> statusLoginUsuarioObjectLogin = (Dictionary<string,object>) statusRegistraUsuarioObject["usuario"];
-							UsuarioLocal.Usuario.IdUsuario = int.Parse(statusLoginUsuarioObjectLogin["id"].ToString());
+							Dictionary<string,object> statusRegistraUsuarioObjectUsuario = (Dictionary<string,object>) statusRegistraUsuarioObject["usuario"];
+							UsuarioLocal.Usuario.IdUsuario = int.Parse(statusRegistraUsuarioObjectUsuario["id"].ToString());
 							UsuarioLocal.Usuario.PasswordUsuario = password;
 							if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.CORRECTO);
 						}
@@ -800,8 +800,8 @@ namespace CyvaRex.SportsParty{
 							IniciarPartidaUltimaCuando = Convert.ToInt32(IniciaPartidaDatosUsuarioObject["energia_ultima_recarga"]);
 
 							// Obtenemos la clave de la partida
-							Dictionary<string,object> IniciaPartidaDatosUsuarioPartida = (Dictionary<string, object>) IniciaPartidaDatosObject["partida"];
-							IniciarPartidaIdPartida = (string) IniciaPartidaDatosUsuarioPartida["id_partida"];
+							Dictionary<string,object> IniciaPartidaDatosPartidaObject = (Dictionary<string, object>) IniciaPartidaDatosObject["partida"];
+							IniciarPartidaIdPartida = (string) IniciaPartidaDatosPartidaObject["id_partida"];
 
 							// Sigue todo OK
 							if(callbackIniciaPartida != null) callbackIniciaPartida(IniciaPartidaStatus.CORRECTO);
@@ -880,12 +880,12 @@ namespace CyvaRex.SportsParty{
 				statusFinPartida = FinPartidaStatus.NINGUNO;
 
 				if(string.IsNullOrEmpty(peticionFinPartida.error)){
-					Dictionary<string,object> FinPartida = (Dictionary<string,object>) Json.Deserialize(peticionFinPartida.text);
-					if((bool) FinPartida["error"]){
-						FinPartidaMensaje = FinPartida["err_msg"].ToString();
+					Dictionary<string,object> FinPartidaObject = (Dictionary<string,object>) Json.Deserialize(peticionFinPartida.text);
+					if((bool) FinPartidaObject["error"]){
+						FinPartidaMensaje = FinPartidaObject["err_msg"].ToString();
 						if(callbackFinPartida != null) callbackFinPartida(FinPartidaStatus.ERROR);
 					}else{
-						foreach(Dictionary<string, object> finPartidaLogro in (List<object>) FinPartida["logros_partida"]){
+						foreach(Dictionary<string, object> finPartidaLogro in (List<object>) FinPartidaObject["logros_partida"]){
 							Dictionary<LogroDefinicion.Cual, LogroDefinicion> logrosJuego = UsuarioLocal.Usuario.LogrosDiarios[Core.JuegoActivo.idJuego];
 							LogroDefinicion.Cual logroTemp = (LogroDefinicion.Cual) Enum.Parse (typeof(LogroDefinicion.Cual), finPartidaLogro["logro"].ToString (), true);
 							if(logrosJuego.ContainsKey(logroTemp)){ // Si la key existe, actualiza el estado
