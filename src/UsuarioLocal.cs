@@ -483,14 +483,14 @@ namespace CyvaRex.SportsParty
 					{
 						string[] datos = tipo.Split(',');	
 						
-						int[] caracteristicasAvatarDesbloqueado = new int[6];
-						caracteristicasAvatarDesbloqueado[0] = int.Parse(datos[1]);
-						caracteristicasAvatarDesbloqueado[1] = int.Parse(datos[2]);
-						caracteristicasAvatarDesbloqueado[2] = int.Parse(datos[3]);
-						caracteristicasAvatarDesbloqueado[3] = int.Parse(datos[4]);
-						caracteristicasAvatarDesbloqueado[4] = int.Parse(datos[5]);
-						caracteristicasAvatarDesbloqueado[5] = int.Parse(datos[6]);
-						listadoDesbloqueos.Add(datos[0], caracteristicasAvatarDesbloqueado);
+						int[] valoresDesbloqueo = new int[6];
+						valoresDesbloqueo[0] = int.Parse(datos[1]);
+						valoresDesbloqueo[1] = int.Parse(datos[2]);
+						valoresDesbloqueo[2] = int.Parse(datos[3]);
+						valoresDesbloqueo[3] = int.Parse(datos[4]);
+						valoresDesbloqueo[4] = int.Parse(datos[5]);
+						valoresDesbloqueo[5] = int.Parse(datos[6]);
+						listadoDesbloqueos.Add(datos[0], valoresDesbloqueo);
 					}
 					return listadoDesbloqueos;
 				}
@@ -507,14 +507,14 @@ namespace CyvaRex.SportsParty
 					{
 						string[] datos = tipo.Split(',');	
 						
-						int[] caracteristicasAvatarDesbloqueado = new int[6];
-						caracteristicasAvatarDesbloqueado[0] = int.Parse(datos[1]);
-						caracteristicasAvatarDesbloqueado[1] = int.Parse(datos[2]);
-						caracteristicasAvatarDesbloqueado[2] = int.Parse(datos[3]);
-						caracteristicasAvatarDesbloqueado[3] = int.Parse(datos[4]);
-						caracteristicasAvatarDesbloqueado[4] = int.Parse(datos[5]);
-						caracteristicasAvatarDesbloqueado[5] = int.Parse(datos[6]);
-						listadoDesbloqueos.Add(datos[0], caracteristicasAvatarDesbloqueado);
+						int[] valoresDesbloqueo = new int[6];
+						valoresDesbloqueo[0] = int.Parse(datos[1]);
+						valoresDesbloqueo[1] = int.Parse(datos[2]);
+						valoresDesbloqueo[2] = int.Parse(datos[3]);
+						valoresDesbloqueo[3] = int.Parse(datos[4]);
+						valoresDesbloqueo[4] = int.Parse(datos[5]);
+						valoresDesbloqueo[5] = int.Parse(datos[6]);
+						listadoDesbloqueos.Add(datos[0], valoresDesbloqueo);
 					}
 					return listadoDesbloqueos;
 				}
