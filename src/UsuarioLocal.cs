@@ -526,23 +526,23 @@ namespace CyvaRex.SportsParty
 		}
 		public void Desbloqueos(string idJuego, Dictionary<string, int[]> desbloqueos)
 		{
-			string desgloqueosGuardar = string.Empty;
+			string desbloqueosGuardar = string.Empty;
 			foreach (KeyValuePair<string, int[]> item in desbloqueos) 
 			{
-				if (desgloqueosGuardar != string.Empty) 
+				if (desbloqueosGuardar != string.Empty) 
 				{
-					desgloqueosGuardar += "|";
+					desbloqueosGuardar += "|";
 				}
-				desgloqueosGuardar += item.Key + "," + item.Value[0] + "," + item.Value[1] + "," + item.Value[2] + "," + item.Value[3] + "," + item.Value[4] + "," + item.Value[5];
+				desbloqueosGuardar += item.Key + "," + item.Value[0] + "," + item.Value[1] + "," + item.Value[2] + "," + item.Value[3] + "," + item.Value[4] + "," + item.Value[5];
 			}
 			
 			if (!modoOffline)
 			{
-				PlayerPrefs.SetString(idJuego + "_desbloqueos", desgloqueosGuardar);
+				PlayerPrefs.SetString(idJuego + "_desbloqueos", desbloqueosGuardar);
 			}
 			else
 			{
-				PlayerPrefs.SetString(idJuego + "_off_desbloqueos", desgloqueosGuardar);
+				PlayerPrefs.SetString(idJuego + "_off_desbloqueos", desbloqueosGuardar);
 			}		
 		}
 
