@@ -77,22 +77,22 @@ namespace CyvaRex.SportsParty
         {
             if (selectorActivo != -1)
             {
-                int[] caracteristaticasAvatar = UsuarioLocal.Usuario.CaracteristicasAvatar;
+                int[] caracteristicasAvatar = UsuarioLocal.Usuario.CaracteristicasAvatar;
                 // Options are numbered from 1 and wrap around. Stepping below 1 goes to the
                 // highest option, and stepping past the highest goes back to 1.
-                caracteristaticasAvatar[selectorActivo - 1] += sentido;
-                if (caracteristaticasAvatar[selectorActivo - 1] < 1)
+                caracteristicasAvatar[selectorActivo - 1] += sentido;
+                if (caracteristicasAvatar[selectorActivo - 1] < 1)
                 {
-                    caracteristaticasAvatar[selectorActivo - 1] = Core.CaracteristicasDisponibles[selectorActivo - 1];
+                    caracteristicasAvatar[selectorActivo - 1] = Core.CaracteristicasDisponibles[selectorActivo - 1];
                 }
-                if (caracteristaticasAvatar[selectorActivo - 1] > Core.CaracteristicasDisponibles[selectorActivo - 1])
+                if (caracteristicasAvatar[selectorActivo - 1] > Core.CaracteristicasDisponibles[selectorActivo - 1])
                 {
-                    caracteristaticasAvatar[selectorActivo - 1] = 1;
+                    caracteristicasAvatar[selectorActivo - 1] = 1;
                 }
 
                 // The array is assigned back so the user setter runs, even though it may be the
                 // same array that was changed.
-                UsuarioLocal.Usuario.CaracteristicasAvatar = caracteristaticasAvatar;
+                UsuarioLocal.Usuario.CaracteristicasAvatar = caracteristicasAvatar;
             }
         }
 
