@@ -239,8 +239,7 @@ namespace CyvaRex.SportsParty {
 			// Reverses FormateaNumero. int.Parse throws on empty or non-numeric text, or on values
 			// beyond int range.
 			string sinPuntos = cantidad.Replace(".", string.Empty);
-			int monedas = int.Parse(sinPuntos);
-			return monedas;
+			return int.Parse(sinPuntos);
 		}
 
 		#region CARTELAS

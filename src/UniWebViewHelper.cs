@@ -33,8 +33,6 @@ public class UniWebViewHelper
 	{
 		// Android's URL root for files packed in the APK's assets folder; path is appended
 		// unescaped.
-		string url = "file:///android_asset/" + path;
-
-		return url;
+		return "file:///android_asset/" + path;
 	}
 }
