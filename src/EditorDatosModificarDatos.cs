@@ -82,7 +82,7 @@ namespace CyvaRex.SportsParty
 		{
 			nombreUsuario.text = UsuarioLocal.Usuario.NombreUsuario;
 			// A null stored e-mail becomes an empty string, so the field never holds null.
-			Email = string.IsNullOrEmpty(UsuarioLocal.Usuario.Email) ? string.Empty : UsuarioLocal.Usuario.Email.ToString();
+			Email = string.IsNullOrEmpty(UsuarioLocal.Usuario.Email) ? string.Empty : UsuarioLocal.Usuario.Email;
 			EmailRepetir = string.Empty;
 			PasswordAntiguo = string.Empty;
 			PasswordNuevo = string.Empty;

@@ -191,7 +191,7 @@ namespace CyvaRex.SportsParty{
 			peticionRegistraParametros.AddField("nombre", usuario);
 			peticionRegistraParametros.AddField("oldhash", passwordOld);
 			peticionRegistraParametros.AddField("newhash", passwordNuevo);
-			WWW peticionRegistra = new WWW(Config.uriSPapi + "/sp/usuarios/registrar/" + idUsuario.ToString(), peticionRegistraParametros);
+			WWW peticionRegistra = new WWW(Config.uriSPapi + "/sp/usuarios/registrar/" + idUsuario, peticionRegistraParametros);
 			yield return peticionRegistra;
 			if(string.IsNullOrEmpty(peticionRegistra.error)){
 				if(statusRegistraInvitado == RegistraInvitadoStatus.OBTENIENDO){
@@ -467,7 +467,7 @@ namespace CyvaRex.SportsParty{
 		// AvatarUsuario (CORRUTINA)
 		private IEnumerator GetAvatarUsuarioAsync(int idUsuario, string avatarUsuario){
 			WWWForm peticionAvatarParametros = new WWWForm();
-			peticionAvatarParametros.AddField("avatar", avatarUsuario.ToString());
+			peticionAvatarParametros.AddField("avatar", avatarUsuario);
 			WWW peticionAvatar = new WWW(Config.uriSPapi + "/sp/usuarios/nuevo-avatar/" + idUsuario, peticionAvatarParametros);
 			yield return peticionAvatar;
 			if(string.IsNullOrEmpty(peticionAvatar.error)){
