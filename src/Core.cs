@@ -76,8 +76,7 @@ namespace CyvaRex.SportsParty {
 						segundosRestantesEnergia = 0;
 					}
 
-					// Advances by whole blocks only, so partial progress carries over. In the
-					// example above, 300 s still count toward the next block.
+					// Advances by whole blocks only, so partial progress carries over.
 					UsuarioLocal.Usuario.LastBloqueEnergiaCuando += (lotes * Config.segundosParaNuevaEnergia);
 					UsuarioLocal.Usuario.LastBloqueEnergiaCual = cual;
 
