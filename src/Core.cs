@@ -76,8 +76,7 @@ namespace CyvaRex.SportsParty {
 						segundosRestantesEnergia = 0;
 					}
 
-					// Advances by whole blocks only, so partial progress carries over. In the
-					// example above, 300 s still count toward the next block.
+					// Advances by whole blocks only, so partial progress carries over.
 					UsuarioLocal.Usuario.LastBloqueEnergiaCuando += (lotes * Config.segundosParaNuevaEnergia);
 					UsuarioLocal.Usuario.LastBloqueEnergiaCual = cual;
 
@@ -239,8 +238,7 @@ namespace CyvaRex.SportsParty {
 			// Reverses FormateaNumero. int.Parse throws on empty or non-numeric text, or on values
 			// beyond int range.
 			string sinPuntos = cantidad.Replace(".", string.Empty);
-			int monedas = int.Parse(sinPuntos);
-			return monedas;
+			return int.Parse(sinPuntos);
 		}
 
 		#region CARTELAS

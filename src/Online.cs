@@ -70,8 +70,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAPIStatus != null) callbackAPIStatus(APIStatusStatus.OFFLINE);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackAPIStatus != null) callbackAPIStatus(APIStatusStatus.ERROR);
 					}
 				}
@@ -133,13 +132,12 @@ namespace CyvaRex.SportsParty{
 							RegistraUsuarioMensaje = statusRegistraUsuarioObject["err_msg"].ToString ();
 							if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.INCORRECTO);
 						}else{
-							Dictionary<string,object> statusLoginUsuarioObjectLogin = (Dictionary<string,object>) statusRegistraUsuarioObject["usuario"];
-							UsuarioLocal.Usuario.IdUsuario = int.Parse(statusLoginUsuarioObjectLogin["id"].ToString());
+							Dictionary<string,object> statusRegistraUsuarioObjectUsuario = (Dictionary<string,object>) statusRegistraUsuarioObject["usuario"];
+							UsuarioLocal.Usuario.IdUsuario = int.Parse(statusRegistraUsuarioObjectUsuario["id"].ToString());
 							UsuarioLocal.Usuario.PasswordUsuario = password;
 							if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackRegistraUsuario != null) callbackRegistraUsuario(RegistraUsuarioStatus.ERROR);
 					}
 				}
@@ -193,7 +191,7 @@ namespace CyvaRex.SportsParty{
 			peticionRegistraParametros.AddField("nombre", usuario);
 			peticionRegistraParametros.AddField("oldhash", passwordOld);
 			peticionRegistraParametros.AddField("newhash", passwordNuevo);
-			WWW peticionRegistra = new WWW(Config.uriSPapi + "/sp/usuarios/registrar/" + idUsuario.ToString(), peticionRegistraParametros);
+			WWW peticionRegistra = new WWW(Config.uriSPapi + "/sp/usuarios/registrar/" + idUsuario, peticionRegistraParametros);
 			yield return peticionRegistra;
 			if(string.IsNullOrEmpty(peticionRegistra.error)){
 				if(statusRegistraInvitado == RegistraInvitadoStatus.OBTENIENDO){
@@ -207,8 +205,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = passwordNuevo;
 							if(callbackRegistraInvitado != null) callbackRegistraInvitado(RegistraInvitadoStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackRegistraInvitado != null) callbackRegistraInvitado(RegistraInvitadoStatus.ERROR);
 					}
 				}
@@ -276,8 +273,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = password;
 							if(callbackLoginUsuario != null) callbackLoginUsuario(LoginUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackLoginUsuario != null) callbackLoginUsuario(LoginUsuarioStatus.ERROR);
 					}
 				}
@@ -426,8 +422,7 @@ namespace CyvaRex.SportsParty{
 							// Datos correctos
 							if(callbackUsuarioDatos != null) callbackUsuarioDatos(UsuarioDatosStatus.CORRECTO);
 						}
-					}catch(Exception e){
-						string exString = e.Message;
+					}catch(Exception){
 						if(callbackUsuarioDatos != null) callbackUsuarioDatos(UsuarioDatosStatus.ERROR);
 					}
 				}
@@ -472,7 +467,7 @@ namespace CyvaRex.SportsParty{
 		// AvatarUsuario (CORRUTINA)
 		private IEnumerator GetAvatarUsuarioAsync(int idUsuario, string avatarUsuario){
 			WWWForm peticionAvatarParametros = new WWWForm();
-			peticionAvatarParametros.AddField("avatar", avatarUsuario.ToString());
+			peticionAvatarParametros.AddField("avatar", avatarUsuario);
 			WWW peticionAvatar = new WWW(Config.uriSPapi + "/sp/usuarios/nuevo-avatar/" + idUsuario, peticionAvatarParametros);
 			yield return peticionAvatar;
 			if(string.IsNullOrEmpty(peticionAvatar.error)){
@@ -485,8 +480,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAvatarUsuario != null) callbackAvatarUsuario(AvatarUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackAvatarUsuario != null) callbackAvatarUsuario(AvatarUsuarioStatus.ERROR);
 					}
 				}
@@ -561,8 +555,7 @@ namespace CyvaRex.SportsParty{
 							// Éxito
 							if(callbackEmailUsuario != null) callbackEmailUsuario(EmailUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackEmailUsuario != null) callbackEmailUsuario(EmailUsuarioStatus.ERROR);
 					}
 				}
@@ -623,8 +616,7 @@ namespace CyvaRex.SportsParty{
 							UsuarioLocal.Usuario.PasswordUsuario = passwordNuevo;
 							if(callbackCambiaPassword != null) callbackCambiaPassword(CambiaPasswordStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackCambiaPassword != null) callbackCambiaPassword(CambiaPasswordStatus.ERROR);
 					}
 				}
@@ -682,8 +674,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackRenombraUsuario != null) callbackRenombraUsuario(RenombraUsuarioStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackRenombraUsuario != null) callbackRenombraUsuario(RenombraUsuarioStatus.ERROR);
 					}
 				}
@@ -743,8 +734,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackAnadeEnergia != null) callbackAnadeEnergia(AnadeEnergiaStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackAnadeEnergia != null) callbackAnadeEnergia(AnadeEnergiaStatus.ERROR);
 					}
 				}
@@ -810,14 +800,13 @@ namespace CyvaRex.SportsParty{
 							IniciarPartidaUltimaCuando = Convert.ToInt32(IniciaPartidaDatosUsuarioObject["energia_ultima_recarga"]);
 
 							// Obtenemos la clave de la partida
-							Dictionary<string,object> IniciaPartidaDatosUsuarioPartida = (Dictionary<string, object>) IniciaPartidaDatosObject["partida"];
-							IniciarPartidaIdPartida = (string) IniciaPartidaDatosUsuarioPartida["id_partida"];
+							Dictionary<string,object> IniciaPartidaDatosPartidaObject = (Dictionary<string, object>) IniciaPartidaDatosObject["partida"];
+							IniciarPartidaIdPartida = (string) IniciaPartidaDatosPartidaObject["id_partida"];
 
 							// Sigue todo OK
 							if(callbackIniciaPartida != null) callbackIniciaPartida(IniciaPartidaStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackIniciaPartida != null) callbackIniciaPartida(IniciaPartidaStatus.ERROR);
 					}
 				}
@@ -891,12 +880,12 @@ namespace CyvaRex.SportsParty{
 				statusFinPartida = FinPartidaStatus.NINGUNO;
 
 				if(string.IsNullOrEmpty(peticionFinPartida.error)){
-					Dictionary<string,object> FinPartida = (Dictionary<string,object>) Json.Deserialize(peticionFinPartida.text);
-					if((bool) FinPartida["error"]){
-						FinPartidaMensaje = FinPartida["err_msg"].ToString();
+					Dictionary<string,object> FinPartidaObject = (Dictionary<string,object>) Json.Deserialize(peticionFinPartida.text);
+					if((bool) FinPartidaObject["error"]){
+						FinPartidaMensaje = FinPartidaObject["err_msg"].ToString();
 						if(callbackFinPartida != null) callbackFinPartida(FinPartidaStatus.ERROR);
 					}else{
-						foreach(Dictionary<string, object> finPartidaLogro in (List<object>) FinPartida["logros_partida"]){
+						foreach(Dictionary<string, object> finPartidaLogro in (List<object>) FinPartidaObject["logros_partida"]){
 							Dictionary<LogroDefinicion.Cual, LogroDefinicion> logrosJuego = UsuarioLocal.Usuario.LogrosDiarios[Core.JuegoActivo.idJuego];
 							LogroDefinicion.Cual logroTemp = (LogroDefinicion.Cual) Enum.Parse (typeof(LogroDefinicion.Cual), finPartidaLogro["logro"].ToString (), true);
 							if(logrosJuego.ContainsKey(logroTemp)){ // Si la key existe, actualiza el estado
@@ -1281,8 +1270,7 @@ namespace CyvaRex.SportsParty{
 						}else{
 							if(callbackRecuperarPassword != null) callbackRecuperarPassword(RecuperarPasswordStatus.CORRECTO);
 						}
-					}catch(Exception ex){
-						string exString = ex.Message;
+					}catch(Exception){
 						if(callbackRecuperarPassword != null) callbackRecuperarPassword(RecuperarPasswordStatus.ERROR);
 					}
 				}
