@@ -62,13 +62,22 @@ public class OnlineTests
 	S.FinPartidaStatus FinPartida(int id, string partida, int monedas, params LogroDefinicion.Cual[] logros) =>
 		s.Espera<S.FinPartidaStatus>(fin => Online.FinPartida(id, partida, Carrera(monedas, logros), fin));
 
-	// Lo que recibe quien llama cuando el tiempo límite vence antes de que el servidor responda (y este responde luego).
-	static List<T> TrasElTiempoLimite<T>(Action<Action<T>> llamada)
+	// Lo que recibe quien llama cuando el tiempo límite vence antes de que el servidor responda: la petición
+	// espera en la puerta cerrada hasta que llega el TIMEOUT, y la respuesta tardía entra después.
+	List<T> TrasElTiempoLimite<T>(Action<Action<T>> llamada)
 	{
 		var recibido = new List<T>();
 		float limite = Config.timeoutSPapi;
+		int respondidas = s.Respondidas;
 		Config.timeoutSPapi = 0;
-		try { llamada(recibido.Add); } finally { Config.timeoutSPapi = limite; }
+		s.Puerta.Reset();
+		try
+		{
+			llamada(recibido.Add);
+			for (var fin = DateTime.Now.AddSeconds(10); recibido.Count == 0 && DateTime.Now < fin; System.Threading.Thread.Sleep(2)) UnityEngine.Motor.Fotograma();
+		}
+		finally { Config.timeoutSPapi = limite; s.Puerta.Set(); }
+		for (var fin = DateTime.Now.AddSeconds(10); s.Respondidas == respondidas && DateTime.Now < fin; ) System.Threading.Thread.Sleep(2);
 		for (var fin = DateTime.Now.AddSeconds(1); DateTime.Now < fin; System.Threading.Thread.Sleep(2)) UnityEngine.Motor.Fotograma();
 		return recibido;
 	}

@@ -1,6 +1,6 @@
 // Test fixture: starts the stand-in for the game's server (stubs/ServidorSP, see README) in this process on a
 // free local port, points Config.uriSPapi at it, and runs the engine stand-in's frames until the client's
-// Online calls answer. PlayerPrefs go to a temporary file.
+// Online calls answer. PlayerPrefs go to a temporary file. Requests wait at Puerta while it is closed.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -17,10 +17,18 @@ public sealed class ServidorPrueba : IDisposable
 	readonly WebApplication app;
 	readonly string preferencias = Path.Combine(Path.GetTempPath(), "sp-prefs-" + Guid.NewGuid().ToString("N"));
 	public string Url { get; }
+	public readonly ManualResetEventSlim Puerta = new(true);
+	public int Respondidas;
 
 	public ServidorPrueba()
 	{
 		app = ServidorSP.Programa.Crea("http://127.0.0.1:0");
+		app.Use(async (contexto, siguiente) =>
+		{
+			Puerta.Wait();
+			await siguiente(contexto);
+			Interlocked.Increment(ref Respondidas);
+		});
 		app.StartAsync().GetAwaiter().GetResult();
 		Url = app.Urls.First();
 	}
