@@ -471,54 +471,27 @@ namespace CyvaRex.SportsParty
 		public Dictionary<string, int[]> Desbloqueos(string idJuego) 
 		{
 			// Comprobar su el desbloqueo del coche ya se guardó (es la primera vez que escogemos crear el coche)
-			if (!modoOffline)
+			string clave = idJuego + (modoOffline ? "_off_desbloqueos" : "_desbloqueos");
+			if (PlayerPrefs.HasKey (clave)) 
 			{
-				if (PlayerPrefs.HasKey (idJuego + "_desbloqueos")) 
+				string desbloqueos = PlayerPrefs.GetString(clave);
+				Dictionary<string, int[]> listadoDesbloqueos = new Dictionary<string, int[]>();
+				
+				string[] desbloqueoPorTipo = desbloqueos.Split(new char[] {'|'}, System.StringSplitOptions.RemoveEmptyEntries);			
+				foreach (string tipo in desbloqueoPorTipo) 
 				{
-					string desbloqueos = PlayerPrefs.GetString(idJuego + "_desbloqueos");
-					Dictionary<string, int[]> listadoDesbloqueos = new Dictionary<string, int[]>();
+					string[] datos = tipo.Split(',');	
 					
-					string[] desbloqueoPorTipo = desbloqueos.Split(new char[] {'|'}, System.StringSplitOptions.RemoveEmptyEntries);			
-					foreach (string tipo in desbloqueoPorTipo) 
-					{
-						string[] datos = tipo.Split(',');	
-						
-						int[] valoresDesbloqueo = new int[6];
-						valoresDesbloqueo[0] = int.Parse(datos[1]);
-						valoresDesbloqueo[1] = int.Parse(datos[2]);
-						valoresDesbloqueo[2] = int.Parse(datos[3]);
-						valoresDesbloqueo[3] = int.Parse(datos[4]);
-						valoresDesbloqueo[4] = int.Parse(datos[5]);
-						valoresDesbloqueo[5] = int.Parse(datos[6]);
-						listadoDesbloqueos.Add(datos[0], valoresDesbloqueo);
-					}
-					return listadoDesbloqueos;
+					int[] valoresDesbloqueo = new int[6];
+					valoresDesbloqueo[0] = int.Parse(datos[1]);
+					valoresDesbloqueo[1] = int.Parse(datos[2]);
+					valoresDesbloqueo[2] = int.Parse(datos[3]);
+					valoresDesbloqueo[3] = int.Parse(datos[4]);
+					valoresDesbloqueo[4] = int.Parse(datos[5]);
+					valoresDesbloqueo[5] = int.Parse(datos[6]);
+					listadoDesbloqueos.Add(datos[0], valoresDesbloqueo);
 				}
-			}
-			else
-			{
-				if (PlayerPrefs.HasKey (idJuego + "_off_desbloqueos")) 
-				{
-					string desbloqueos = PlayerPrefs.GetString(idJuego + "_off_desbloqueos");
-					Dictionary<string, int[]> listadoDesbloqueos = new Dictionary<string, int[]>();
-
-					string[] desbloqueoPorTipo = desbloqueos.Split(new char[] {'|'}, System.StringSplitOptions.RemoveEmptyEntries);			
-					foreach (string tipo in desbloqueoPorTipo) 
-					{
-						string[] datos = tipo.Split(',');	
-						
-						int[] valoresDesbloqueo = new int[6];
-						valoresDesbloqueo[0] = int.Parse(datos[1]);
-						valoresDesbloqueo[1] = int.Parse(datos[2]);
-						valoresDesbloqueo[2] = int.Parse(datos[3]);
-						valoresDesbloqueo[3] = int.Parse(datos[4]);
-						valoresDesbloqueo[4] = int.Parse(datos[5]);
-						valoresDesbloqueo[5] = int.Parse(datos[6]);
-						listadoDesbloqueos.Add(datos[0], valoresDesbloqueo);
-					}
-					return listadoDesbloqueos;
-				}
-
+				return listadoDesbloqueos;
 			}
 						
 			// Sin desbloqueos guardados
